@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Leaderboard : State {
+	
+	public Leaderboard()
+	{
+		state = STATES.Leaderboard;
+	}
+}
