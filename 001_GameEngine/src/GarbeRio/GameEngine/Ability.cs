@@ -518,7 +518,7 @@ namespace GarbeRio.GameEngine
 
 				// Rally the Beast cards do not leave their text in the target's persistent effect
 				// list.
-				if(!Card.AreSameClass(this.card.CardClass, GameConstants.CardClass.RALLY_THE_BEAST))
+				if(!Card.AreSameClass(this.card.CardClass, (int)CardConstants.ClassID.RALLY_THE_BEAST))
 				{
 					targetCreature.persistentEffectList.Add(card.GetCardText());
 
@@ -606,7 +606,7 @@ namespace GarbeRio.GameEngine
 			Player.PLAYER_ID targetPlayer = card.Owner;
 
 			if( this.targetType == TARGET.OPPONENT )
-				targetPlayer = card.Game.OpponentOfPlayerID( card.Owner );
+				targetPlayer = Game.OpponentOfPlayerID( card.Owner );
 
 			card.Game.PlayerWithID( targetPlayer ).ApplyPlayerEffect( pEffect, card );		
 
@@ -705,7 +705,7 @@ namespace GarbeRio.GameEngine
 						BeforeAbilityActivated(card, this.card.Owner, targets);
 
 					//create an explosion if necessary
-					if(Card.AreSameClass(card.CardClass, GameConstants.CardClass.PHOSPHOROUS_GATHERER))
+					if(Card.AreSameClass(card.CardClass, (int)CardConstants.ClassID.PHOSPHOROUS_GATHERER))
 						this.TriggerExplosion();
 				}
 
@@ -761,7 +761,7 @@ namespace GarbeRio.GameEngine
 
 				if(this.card is Spell)
 				{
-					GameConstants.Trigger t = this.card.Owner == Player.PLAYER_ID.P1 ? GameConstants.Trigger.P1_SPELL_PLAYED : GameConstants.Trigger.P2_SPELL_PLAYED;
+					GameConstants.Trigger t = this.card.Owner == Player.PLAYER_ID.P1 ? GameConstants.Trigger.P1_USED_ACTION : GameConstants.Trigger.P2_USED_ACTION;
 					card.Game.Grid.RelayTriggerToAllCards(t);
 				}
 			}

@@ -45,7 +45,7 @@ namespace GarbeRio.GameEngine
             // expected to take that same card into the hand.
             p.RemoveCardFromGraveyard(top);
             p.AddCardToDeck(new Deck.CardInfo(top.CardClass, top.CardID));
-            card.Game.PlayController.DrawCards(p.PlayerID, 1, drawToHand: true);
+            card.Game.PlayController.DrawCards(p.PlayerID, 1, true);
             AfterAbilityActivation();
 
             return true;

@@ -32,7 +32,7 @@ namespace GarbeRio.GameEngine
             BeforeAbilityActivation(targetObjects);
 
             Player p = card.Game.PlayerWithID(card.Owner);
-            p.PlayerStats.ApplyAdditive(pEffect.pEffect);
+            p.PlayerStats.ApplyAdditive(pEffect.pEffect, false);
 
             AfterAbilityActivation();
             return true;

@@ -61,12 +61,12 @@ namespace GarbeRio.GameEngine
             CreatureStats s = copy.GetPersistentStats().MakeCopy();
             // Keeps this card's exhausted state so cloning does not refresh or exhaust it.
             s.exhausted = creatureCard.Exhausted;
-            creatureCard.ApplyAbilityEffectReplacing(s, revealActiveStats: false);
+            creatureCard.ApplyAbilityEffectReplacing(s, applyDestroyed: false);
             creatureCard.CardClass = targetObject.CardClass;
             creatureCard.SpecialFeatureDescriptionKey = copy.SpecialFeatureDescriptionKey;
 
             // Only the first reason for a class change is kept.
-            if (creatureCard.reasonForClassChange == Card.ClassChangeReason.NONE)
+            if (creatureCard.reasonForClassChange == Card.ClassChangeReason.UNKNOWN)
             {
                 creatureCard.reasonForClassChange = Card.ClassChangeReason.CLONE;
             }

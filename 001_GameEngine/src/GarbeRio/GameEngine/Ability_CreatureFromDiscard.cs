@@ -45,7 +45,7 @@ namespace GarbeRio.GameEngine
             p.RemoveCardFromGraveyard(top);
             top = top.ResetCardToOriginalState() as Creature;
             p.AddCardToDeck(new Deck.CardInfo(top.CardClass, top.CardID));
-            card.Game.PlayController.DrawCards(p.PlayerID, 1, drawToHand: true);
+            card.Game.PlayController.DrawCards(p.PlayerID, 1, true);
             AfterAbilityActivation();
 
             return true;

@@ -62,7 +62,7 @@ namespace GarbeRio.GameEngine
 			critter.CardClass = copyOfCard.CardClass;
 			critter.CheckData();
 			// An earlier class-change reason, such as DOPPELGANGER, is kept.
-			if (critter.reasonForClassChange == Card.ClassChangeReason.NONE)
+			if (critter.reasonForClassChange == Card.ClassChangeReason.UNKNOWN)
 			{
 				critter.reasonForClassChange = Card.ClassChangeReason.MIMIC;
 			}

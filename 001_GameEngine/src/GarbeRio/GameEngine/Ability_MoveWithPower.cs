@@ -102,7 +102,7 @@ namespace GarbeRio.GameEngine
 					defender.CheckData();
 
 					// Only a win falls through to the move into the freed node.
-					if (res == Customization.FIGHT_RESULT.CRITTER_WINS)
+					if (res == Customization.FIGHT_RESULT.ATTACKER_WINS)
 					{
 						critter.Trigger(GameConstants.Trigger.KILLED_ENEMY);
 						critter.Trigger(GameConstants.Trigger.FIGHT_OVER);

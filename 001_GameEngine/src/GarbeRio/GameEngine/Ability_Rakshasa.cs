@@ -60,7 +60,7 @@ namespace GarbeRio.GameEngine
 
             // An existing reason for the class change is kept; RAKSHASA is only recorded when none
             // is set.
-            if (thisCreature.reasonForClassChange == Card.ClassChangeReason.NONE)
+            if (thisCreature.reasonForClassChange == Card.ClassChangeReason.UNKNOWN)
             {
                 thisCreature.reasonForClassChange = Card.ClassChangeReason.RAKSHASA;
             }

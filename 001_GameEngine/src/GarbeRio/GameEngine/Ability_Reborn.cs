@@ -75,7 +75,7 @@ namespace GarbeRio.GameEngine
                 // for another reason.
                 if (Card.AreSameClass(newCreature.OriginalCardClass, 91) || Card.AreSameClass(newCreature.OriginalCardClass, 24) || Card.AreSameClass(newCreature.OriginalCardClass, 178))  //Doppelganger
                 {
-                    if (newCreature.reasonForClassChange == Card.ClassChangeReason.NONE)
+                    if (newCreature.reasonForClassChange == Card.ClassChangeReason.UNKNOWN)
                     {
                         newCreature.reasonForClassChange = Card.ClassChangeReason.DOPPELGANGER;
                         newCreature.SetCardClassWithoutEvents(174);

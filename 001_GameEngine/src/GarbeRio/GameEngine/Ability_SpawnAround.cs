@@ -56,7 +56,7 @@ namespace GarbeRio.GameEngine
                 // Abilities and effects are cleared after deployment so deploy-time effects leave
                 // no lasting mark, then the prepared stats replace the copy's.
                 newCreature.ClearAllAbilitiesAndEffects();
-                newCreature.GetPersistentStats().ApplyReplacing(newStat);
+                newCreature.GetPersistentStats().ApplyReplacing(newStat, false);
             }
 
             AfterAbilityActivation();

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
-using Messages;
 
 namespace GarbeRio.GameEngine
 {

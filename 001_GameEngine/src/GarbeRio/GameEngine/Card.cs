@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.Exceptions;
 using UnityEngine;
 namespace GarbeRio.GameEngine
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Text.Json;
 
 namespace GarbeRio.GameEngine {
 	public class CardManager {
@@ -88,6 +89,7 @@ namespace GarbeRio.GameEngine {
 			cardTexts.Clear();
 
 			ReadCardsFromXML(xmlFile);
+			ReadAbilityJson();
 
 			// Null keeps the costs from the file; only an explicit false zeroes them. True does
 			// not restore costs zeroed earlier, because a forced reload reads them again.
@@ -511,7 +513,14 @@ namespace GarbeRio.GameEngine {
 			return cards;
 		}
 
+		/// <summary>
+		/// Reads the card texts, a JSON list of JsonCard, from the CardTexts text asset.
+		/// </summary>
 		private static void ReadAbilityJson() {
+			TextAsset json = Resources.Load("CardTexts") as TextAsset;
+			JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+			foreach (JsonCard jsonCard in JsonSerializer.Deserialize<List<JsonCard>>(json.text, options))
+				cardTexts[jsonCard.card] = jsonCard;
 		}
 
 

@@ -729,7 +729,7 @@ namespace GarbeRio.GameEngine
 		}
 
 		public bool CanConquerStrongholdNode(Node node) { 
-			if (node is Stronghold && Customization.NodeOwner (node) != Owner) {
+			if (node is Stronghold && Customization.NodeOwner (node) != (Node.NodeOwner)Owner) {
 				bool? canConquer = GetActiveStats ().canConquer;
 				// A null canConquer counts as allowed; only an explicit false blocks conquest.
 				if (canConquer == true || canConquer == null) {

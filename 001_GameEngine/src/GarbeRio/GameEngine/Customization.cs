@@ -1531,7 +1531,7 @@ namespace GarbeRio.GameEngine
 		/// /////////// /// /// /// /// /// /// /// ///
 		// HELPER FUNCTIONS FOR THESE CALLS				///
 		/// /////////// /// /// /// /// /// /// /// ///
-		public static PlayerEffect CreateResourceChange(int resources, int domination)
+		public static PlayerEffect CreateResourceChange(int resources, int domination = 0)
 		{
 			PlayerEffect pe = new PlayerEffect();
 			pe.type = PlayerEffect.TYPE.ADDITIVE;

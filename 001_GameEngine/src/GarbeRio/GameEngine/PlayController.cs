@@ -262,7 +262,7 @@ namespace GarbeRio.GameEngine
 
         // Same as the other Deploy, except pure and stripped down deployment control. Can't
         // fail, so long as the code following the sig got to this point.
-        public virtual bool DeployCreature(Creature critter, Node toNode, Player.PLAYER_ID playerID, Customization.DEPLOYABLE_REASON reason)
+        public virtual bool DeployCreature(Creature critter, Node toNode, Player.PLAYER_ID playerID, Customization.DEPLOYABLE_REASON reason = Customization.DEPLOYABLE_REASON.NONE)
         {
 
             // This is set before any trigger fires so that deploy reactions can see it.
@@ -279,7 +279,7 @@ namespace GarbeRio.GameEngine
             game.PreviousUnitDeployed = critter;
 
             // Now relay that the player has done something.
-            GameConstants.Trigger relay = (playerID == Player.PLAYER_ID.P1 ? GameConstants.Trigger.P1 : GameConstants.Trigger.P2);
+            GameConstants.Trigger relay = (playerID == Player.PLAYER_ID.P1 ? GameConstants.Trigger.P1_DEPLOYED_UNIT : GameConstants.Trigger.P2_DEPLOYED_UNIT);
             game.Grid.RelayTriggerToAllCards(relay);
 
             // Only set exhausted if there is no other means to deploy.

@@ -193,8 +193,8 @@ namespace GarbeRio.GameEngine
 
 			//Since this doesn't become part of a move, we need to tell nodes about the change.
 			GameConstants.Trigger discardLoc = 
-				card.Owner == PLAYER_ID.P1 ? GameConstants.Trigger.CardDiscarded1 
-			: GameConstants.Trigger.CardDiscarded2;
+				card.Owner == PLAYER_ID.P1 ? GameConstants.Trigger.P1_DISCARDED 
+			: GameConstants.Trigger.P2_DISCARDED;
 
 			// The trigger depends on the card's Owner, not on this player, so a card owned by the
 			// other side raises that side's discard trigger.
@@ -260,7 +260,7 @@ namespace GarbeRio.GameEngine
 		//in simulation mode (or test mode), then it alters nothing, and just returns the value.
 		//Additive additively attaches to the total PlayerStats for a player (ie a bard giving all
 		//other cards ability to change nodes.  Replacing will change the players stats.  
-		public bool ApplyPlayerEffect(PlayerEffect pe, object causedBy, bool test)
+		public bool ApplyPlayerEffect(PlayerEffect pe, object causedBy, bool test = false)
 		{
 			bool inPlay = true;
 			if(pe.type == PlayerEffect.TYPE.ADDITIVE)
@@ -400,8 +400,8 @@ namespace GarbeRio.GameEngine
 
 				//Since this doesn't become part of a move, we need to tell nodes about the change.
 				GameConstants.Trigger discardLoc = 
-					card.Owner == PLAYER_ID.P1 ? GameConstants.Trigger.CardDiscarded1 
-				: GameConstants.Trigger.CardDiscarded2;
+					card.Owner == PLAYER_ID.P1 ? GameConstants.Trigger.P1_DISCARDED 
+				: GameConstants.Trigger.P2_DISCARDED;
 
 				game.Grid.RelayTriggerToAllCards (discardLoc);
 			}
@@ -528,8 +528,8 @@ namespace GarbeRio.GameEngine
 				howMany--;
 
 				GameConstants.Trigger discardLoc = 
-					PlayerID == PLAYER_ID.P1 ? GameConstants.Trigger.CardDiscarded1
-				: GameConstants.Trigger.CardDiscarded2;
+					PlayerID == PLAYER_ID.P1 ? GameConstants.Trigger.P1_DISCARDED
+				: GameConstants.Trigger.P2_DISCARDED;
 				game.Grid.RelayTriggerToAllCards(discardLoc);
 			}
 
@@ -752,7 +752,7 @@ namespace GarbeRio.GameEngine
 						for(int cols = 0; cols < numCols; cols++)
 						{
 							node = nodes[rows, cols];
-							if(node is Stronghold && Customization.NodeOwner (node) == playerID)
+							if(node is Stronghold && Customization.NodeOwner (node) == (Node.NodeOwner)playerID)
 							{
 								stronghold = node as Stronghold;
 							}

@@ -1,0 +1,9 @@
+namespace GarbeRio.GameEngine
+{
+	/// <summary>
+	/// The computer opponent.
+	/// </summary>
+	public class AIOpponent : Player
+	{
+	}
+}
