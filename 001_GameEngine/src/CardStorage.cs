@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 
 /// <summary>
@@ -9,6 +10,8 @@ public class CardStorage
 	private static CardStorage instance;
 
 	private Dictionary<int, Card> cards = new Dictionary<int, Card>();
+	private Dictionary<int, int> cardPool = new Dictionary<int, int>();
+	private List<DeckData> decks = new List<DeckData>();
 
 	private CardStorage()
 	{
@@ -22,6 +25,25 @@ public class CardStorage
 				instance = new CardStorage();
 			return instance;
 		}
+	}
+
+	/// <summary>
+	/// Takes the player's collection and decks as the server sends them.
+	/// </summary>
+	public void InitializeCards(List<CardCountData> pool, List<DeckData> deckList)
+	{
+		cardPool.Clear();
+		foreach (CardCountData cardCount in pool)
+			cardPool[cardCount.cardClass] = cardCount.count;
+		decks = new List<DeckData>(deckList);
+	}
+
+	/// <summary>
+	/// The deck in the given slot of the player's deck list.
+	/// </summary>
+	public DeckData GetDeck(int slot)
+	{
+		return decks[slot];
 	}
 
 	/// <summary>
