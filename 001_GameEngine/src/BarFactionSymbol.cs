@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.GameConstants;
+using static GarbeRio.GameEngine.GameConstants;
 
 /// <summary>
 /// Shows the hero's faction emblem for the local or remote player, dims it when it is not that

@@ -298,7 +298,7 @@ public class CardToPrefab
 	/// Menu miniatures never have a disabled overlay. IfMiniCard is swapped for a plain IfCard that
 	/// keeps the same Card, and dragging is turned off.
 	/// </summary>
-	public static GameObject GetMiniCardInstanceForMenus (Card card, bool asButton, bool withStats)
+	public static GameObject GetMiniCardInstanceForMenus (Card card, bool asButton = true, bool withStats = false)
 	{
 
 		GameObject instance = GetMiniCardInstance (card, true, withStats, false, true);

@@ -119,7 +119,7 @@ public class FriendsListItem : MonoBehaviour {
 		
 		switch( info.status )
 		{
-		case FriendRequestStatus.ACCEPTED:
+		case FriendRequestStatus.Accepted:
 			_buttonsContainer.SetActive( true );
 			UpdateButtons( info.online );
 			
@@ -142,7 +142,7 @@ public class FriendsListItem : MonoBehaviour {
 			// Challenging needs both the friend online and a current state that allows battles.
 			UpdateButton( _challengeButton, StateMachine.currentStateObject._allowBattle && info.online );
 			break;
-		case FriendRequestStatus.PENDING:
+		case FriendRequestStatus.Pending:
 			st = "Pending";
 			c = Color.gray;
 			
@@ -162,9 +162,9 @@ public class FriendsListItem : MonoBehaviour {
 			_profileButton.UpdateColors( false );
 			break;
 		// Rejected and removed rows keep an empty status text and unchanged buttons.
-		case FriendRequestStatus.REJECTED:
+		case FriendRequestStatus.Ignored:
 			break;
-		case FriendRequestStatus.REMOVED:
+		case FriendRequestStatus.Blocked:
 			break;
 		}
 		
@@ -264,7 +264,7 @@ public class FriendsListItem : MonoBehaviour {
 	private void PendingAccept()
 	{
 		GlobalUIController.playSoundEffect();
-		MessageCreator._ConfirmFriendRequests( PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.ACCEPTED );
+		MessageCreator._ConfirmFriendRequests( PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.Accepted );
         // Notifications are updated right away, without waiting for the server reply.
         _friendsOverlay.UpdateNotifications();
 	}
@@ -272,7 +272,7 @@ public class FriendsListItem : MonoBehaviour {
 	private void PendingDecline()
 	{
 		GlobalUIController.playSoundEffect();
-		MessageCreator._ConfirmFriendRequests( PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.REJECTED );
+		MessageCreator._ConfirmFriendRequests( PendingReply, friendInfo.senderId, friendInfo.receiverId, FriendRequestStatus.Ignored );
         _friendsOverlay.UpdateNotifications();
 	}
 	

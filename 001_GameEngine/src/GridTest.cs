@@ -660,7 +660,7 @@ public class GridTest : MonoBehaviour
         yield return null;
 
         // Wait for zoom closure
-        while (MainGameUIController.Instance.UIMode != MainGameUIController.UIState.Table)
+        while (MainGameUIController.Instance.UIMode != MainGameUIController.UI_MODE.NORMAL)
         {
             yield return null;
         }

@@ -75,7 +75,7 @@ public class HandTouchManager : MonoBehaviour {
 		
 		// The opposing player's hand is only tracked in AI games; in other modes that list never
 		// gets draw or removal events.
-		if (Game.Instance.Type==Game.GameType.AI) 
+		if (Game.Instance.Type==Game.GameType.LOCAL_AI) 
 		{
 			opposingPlayer.CardRemovedFromHandEvent += RemoveCardGo;
 		}
@@ -85,7 +85,7 @@ public class HandTouchManager : MonoBehaviour {
 		
 		localPlayer.DrewCardFromDeckEvent+=DrewCard;
 		
-		if (Game.Instance.Type==Game.GameType.AI) 
+		if (Game.Instance.Type==Game.GameType.LOCAL_AI) 
 		{
 			opposingPlayer.DrewCardFromDeckEvent+=DrewCard;
 		}
@@ -116,12 +116,12 @@ public class HandTouchManager : MonoBehaviour {
 			Game.Instance.TurnChangedEvent-=TurnChangeUpdate;
 			Game.Instance.GameStarting -= GameStartingHandler;
 			
-			if (Game.Instance.Type==Game.GameType.AI) 
+			if (Game.Instance.Type==Game.GameType.LOCAL_AI) 
 			{
 				opposingPlayer.CardRemovedFromHandEvent -= RemoveCardGo;
 			}
 			
-			if (Game.Instance.Type==Game.GameType.AI) 
+			if (Game.Instance.Type==Game.GameType.LOCAL_AI) 
 			{
 				opposingPlayer.DrewCardFromDeckEvent-=DrewCard;
 			}

@@ -6,7 +6,7 @@ public class IfAbility : MonoBehaviour {
     {
         // Zoom is only offered when no other interaction mode is running or a card is being
         // inspected.
-        if(MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.INACTIVE
+        if(MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.NORMAL
             || MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.CARD_INSPECT)
         {
            MainGameUIController.Instance.ShowZoomedViewOfNonBatched(GetCard());

@@ -110,7 +110,7 @@ public class IfDisabledCardLayer : MonoBehaviour
 					highlight.SetVisible (false);
 				}
 			} else {
-				if (transform.parent.GetComponent<IfMiniCard> ().Card.Owner == Game.Instance.LocalPlayerID && MainGameUIController.Instance.UIMode == MainGameUIController.Mode.IDLE && Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID) {
+				if (transform.parent.GetComponent<IfMiniCard> ().Card.Owner == Game.Instance.LocalPlayerID && MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.NORMAL && Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID) {
 					// Only cards with a class below 196 get the usable highlight, and it follows
 					// the same hide flag.
 					if (card.CardClass < 196) {

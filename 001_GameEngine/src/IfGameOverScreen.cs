@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
-using GarbeRio.GameEngine.Player;
-using GarbeRio.Animations;
+using static GarbeRio.GameEngine.Player;
 using Messages;
 using MessagesInGame;
 using MessagesAdditional;
-using GarbeRio.Utils;
 
 #pragma warning disable CS0114
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
-using GarbeRio.GameEngine.Player;
+using static GarbeRio.GameEngine.Player;
 using GarbeRio.GameEngine;
-using GarbeRio.Animations;
 
 
 /// <summary>

@@ -171,10 +171,10 @@ public class LoginHandler : MonoBehaviour
 
             switch (MessageCreator.GetPlatform())
             {
-                case GarbeRio.Extraordinaries.Server.PLATFORM.AMAZON: downloadUrl = "http://downloads.cardgame.example/amazon"; break;
-                case GarbeRio.Extraordinaries.Server.PLATFORM.GOOGLE: downloadUrl = "https://downloads.cardgame.example/android"; break;
-                case GarbeRio.Extraordinaries.Server.PLATFORM.APPLE: downloadUrl = "http://downloads.cardgame.example/ios"; break;
-                case GarbeRio.Extraordinaries.Server.PLATFORM.PC:
+                case GarbeRio.Extraordinaries.Server.PLATFORM.MUNERIS_AMAZON: downloadUrl = "http://downloads.cardgame.example/amazon"; break;
+                case GarbeRio.Extraordinaries.Server.PLATFORM.ANDROID: downloadUrl = "https://downloads.cardgame.example/android"; break;
+                case GarbeRio.Extraordinaries.Server.PLATFORM.IOS: downloadUrl = "http://downloads.cardgame.example/ios"; break;
+                case GarbeRio.Extraordinaries.Server.PLATFORM.STEAM:
                 default: downloadUrl = "http://www.cardgame.example/download.php"; break;
             }
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
 using UnityEngine;
-using Vectrosity;
 
 public class MainGameUIController : MonoBehaviour 
 {
@@ -86,7 +85,7 @@ public class MainGameUIController : MonoBehaviour
 	
 	private bool IsLocalPlayer(Player.PLAYER_ID playerID)
 	{
-		return Game.Instance.Type == Game.GameType.LOCAL
+		return Game.Instance.Type == Game.GameType.LOCAL_HOTSEAT
 			|| ((Game.Instance.Type == Game.GameType.LOCAL_AI || Game.Instance.Type == Game.GameType.REMOTE
 				|| Game.Instance.Type == Game.GameType.FRIEND_MATCH || Game.Instance.Type == Game.GameType.TUTORIAL)
 				&& playerID == Game.Instance.LocalPlayerID);
@@ -130,7 +129,7 @@ public class MainGameUIController : MonoBehaviour
 	
 		// Only networked games run the turn and idle timers; local, local-AI and tutorial games
 		// have no time limit.
-		if (Game.Instance.Type != Game.GameType.LOCAL && Game.Instance.Type != Game.GameType.LOCAL_AI 
+		if (Game.Instance.Type != Game.GameType.LOCAL_HOTSEAT && Game.Instance.Type != Game.GameType.LOCAL_AI 
 			&& Game.Instance.Type != Game.GameType.TUTORIAL)
 		{
 			this.localTurnStartTime = DateTime.Now;		
@@ -343,7 +342,7 @@ public class MainGameUIController : MonoBehaviour
 	}
 	public void ResetIdleTimer()
 	{
-		if (Game.Instance.Type != Game.GameType.LOCAL && Game.Instance.Type != Game.GameType.LOCAL_AI 
+		if (Game.Instance.Type != Game.GameType.LOCAL_HOTSEAT && Game.Instance.Type != Game.GameType.LOCAL_AI 
 			&& Game.Instance.Type != Game.GameType.TUTORIAL)
 		{
 			if (Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID)
@@ -1262,7 +1261,7 @@ public class MainGameUIController : MonoBehaviour
 			UIMode = UI_MODE.LOCAL_TURN;
 			UIMode = UI_MODE.NORMAL;
 
-			if (Game.Instance.Type != Game.GameType.LOCAL)
+			if (Game.Instance.Type != Game.GameType.LOCAL_HOTSEAT)
 				endturnButton.controlIsEnabled = true;
 			
 			StartCoroutine(TurnStartAnimation());
@@ -1272,7 +1271,7 @@ public class MainGameUIController : MonoBehaviour
 			UIMode = UI_MODE.OPPONENTS_TURN;
 			mainNotifier.DisplayMessage(Translations.GetString(Translations.ID.Message_OpponentTurn));
 
-			if (Game.Instance.Type != Game.GameType.LOCAL)
+			if (Game.Instance.Type != Game.GameType.LOCAL_HOTSEAT)
 				endturnButton.controlIsEnabled = false;
 			
 			if (Game.Instance.Type == Game.GameType.LOCAL_AI)
@@ -1356,9 +1355,9 @@ public class MainGameUIController : MonoBehaviour
 			}
 			else
 			{
-				WinnerInfo wi = WinnerInfo.Draw;
+				WinnerInfo wi = WinnerInfo.Unknown;
 				if (winner == Game.Instance.LocalPlayerID)
-					wi = WinnerInfo.We;
+					wi = WinnerInfo.Self;
 				else
 					wi = WinnerInfo.Opponent;
 				XPManager.Instance.FinishedOnlineMatch(lev, localPlayerWon, vt);
@@ -1483,7 +1482,7 @@ public class MainGameUIController : MonoBehaviour
 		// HERO_SELECTION branch.
 		SelectedIfCard = null;
 		
-		if (Game.Instance.Type == Game.GameType.LOCAL)
+		if (Game.Instance.Type == Game.GameType.LOCAL_HOTSEAT)
 		{
 			HeroCard = Game.Instance.PlayerWithID(Player.PLAYER_ID.P1).HeroCard;
 		}
@@ -1514,7 +1513,7 @@ public class MainGameUIController : MonoBehaviour
 		{	
 			HeroCard = Game.Instance.LocalPlayer.HeroCard;
 			
-			if (Game.Instance.Type == Game.GameType.LOCAL)
+			if (Game.Instance.Type == Game.GameType.LOCAL_HOTSEAT)
 			{
 				HeroCard = Game.Instance.PlayerWithID(Player.PLAYER_ID.P1).HeroCard;
 			}
@@ -1563,7 +1562,7 @@ public class MainGameUIController : MonoBehaviour
 			
 		DeselectAll();
 		HeroCard = Game.Instance.OpposingPlayer.HeroCard;
-		if (Game.Instance.Type == Game.GameType.LOCAL)
+		if (Game.Instance.Type == Game.GameType.LOCAL_HOTSEAT)
 		{
 			HeroCard = Game.Instance.PlayerWithID(Player.PLAYER_ID.P2).HeroCard;
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using GarbeRio.GameEngine;
 using GarbeRio.Extraordinaries.Server;
-using GarbeRio.GameEngine.Customization;
+using static GarbeRio.GameEngine.Customization;
 using System;
 
 public class QuestsHandler : MonoBehaviour

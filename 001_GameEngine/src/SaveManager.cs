@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
 using GarbeRio.Extraordinaries.Server;
@@ -25,6 +26,7 @@ public static class SaveManager
 	private const string REGISTER_REMINDER = "RegisterReminder";
 	private const string ASK_GAMESLOAD_CODE = "AskGamesloadCode";
 	private const string LAST_READ_MESSAGES = "LastReadMessages";
+	private const string TUTORIALS_DONE = "TutorialsDone";
 
 	private static bool GetBool(string key, bool defaultValue)
 	{
@@ -37,17 +39,46 @@ public static class SaveManager
 	}
 
 	/// <summary>
-	/// Nothing has been saved yet: no account has logged in on this device.
+	/// Nothing has been saved yet: no account has logged in on this device and no tutorial was
+	/// played.
 	/// </summary>
 	public static bool IsFreshInstall()
 	{
-		return !PlayerPrefs.HasKey(ACCOUNT);
+		return !PlayerPrefs.HasKey(ACCOUNT) && !PlayerPrefs.HasKey(TUTORIALS_DONE);
+	}
+
+	public static List<TutorialManager.TutorialProgress> GetTutorialsDone()
+	{
+		List<TutorialManager.TutorialProgress> done = new List<TutorialManager.TutorialProgress>();
+		foreach (string tutorial in PlayerPrefs.GetString(TUTORIALS_DONE, string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			done.Add((TutorialManager.TutorialProgress)int.Parse(tutorial));
+		return done;
+	}
+
+	public static void SetTutorialsDone(List<TutorialManager.TutorialProgress> done)
+	{
+		PlayerPrefs.SetString(TUTORIALS_DONE, string.Join(",", done.ConvertAll(t => ((int)t).ToString())));
 	}
 
 	public static void SetLoginInformation(string account, string password)
 	{
 		PlayerPrefs.SetString(ACCOUNT, account);
 		PlayerPrefs.SetString(PASSWORD, password);
+	}
+
+	public static string GetLoginAccount()
+	{
+		return PlayerPrefs.GetString(ACCOUNT, string.Empty);
+	}
+
+	public static string GetLoginPassword()
+	{
+		return PlayerPrefs.GetString(PASSWORD, string.Empty);
+	}
+
+	public static bool GetLoginRememberMe()
+	{
+		return GetBool(REMEMBER_ME, false);
 	}
 
 	public static void SetLoginRememberMe(bool rememberMe)
@@ -85,6 +116,11 @@ public static class SaveManager
 	public static int GetLastChosenDeck()
 	{
 		return PlayerPrefs.GetInt(LAST_CHOSEN_DECK, -1);
+	}
+
+	public static void SetLastChosenDeck(int slot)
+	{
+		PlayerPrefs.SetInt(LAST_CHOSEN_DECK, slot);
 	}
 
 	/// <summary>

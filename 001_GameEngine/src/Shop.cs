@@ -7,8 +7,6 @@ using Messages;
 using GarbeRio;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
-using MilevelEditor;
-using P31;
 using UnityEngine.Advertisements;
 
 public class Shop : MonoBehaviour
@@ -875,7 +873,7 @@ public class Shop : MonoBehaviour
 			var name = Translations.GetString( product.productIDKey );
 			var desc = Translations.GetString( product.descriptionKey );
 
-			shopList.AddItem( product.productIDKey, desc,
+			shopList.AddItem( name, desc,
 				product.price + " ~",
 				this.GetSpriteFor( icon ),
 				0, 0,
@@ -2271,7 +2269,7 @@ public class Shop : MonoBehaviour
 		influenceCounter.PollServerForInfluenceOnce();
 		if (string.IsNullOrEmpty(error))
 		{
-			if (MessageCreator.GetPlatform() != GarbeRio.Extraordinaries.Server.PLATFORM.PLATFORM_WEB)
+			if (MessageCreator.GetPlatform() != GarbeRio.Extraordinaries.Server.PLATFORM.WEB)
 			{
 				EnableLoader(Translations.GetString(FieldTranslations.WaitUpdating));
 			}
@@ -2282,7 +2280,7 @@ public class Shop : MonoBehaviour
 		}
 		else
 		{
-			if (MessageCreator.GetPlatform() != GarbeRio.Extraordinaries.Server.PLATFORM.PLATFORM_WEB)
+			if (MessageCreator.GetPlatform() != GarbeRio.Extraordinaries.Server.PLATFORM.WEB)
 			{
 				EnableLoader(error);
 			}

@@ -5,6 +5,18 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
+		/// <summary>
+		/// The stand-in is a release build.
+		/// </summary>
+		public static bool isDebugBuild
+		{
+			get { return false; }
+		}
+
+		public static void Break()
+		{
+		}
+
 		public static void Log(object message)
 		{
 			Console.WriteLine(message);

@@ -86,7 +86,7 @@ public class EffectTests
 	{
 		Board board = new Board();
 		Player player = board.Game.PlayerWithID(P1);
-		player.SetHeroCardWithClass(2);
+		player.SetHeroCardWithClass(101);
 		player.PlayerStats.resources = 5;
 		Creature militia = board.Place(11, P1, 2, 3);
 

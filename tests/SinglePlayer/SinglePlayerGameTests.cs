@@ -74,6 +74,6 @@ public class SinglePlayerGameTests
 		Assert.NotNull(winner);
 		Assert.True(aiDeploys > 0);
 		Assert.Equal(winner == P1, SinglePlayerGame.Instance.gameWon);
-		Assert.Equal(0, XPManager.Instance.XPGained);
+		Assert.Null(XPManager.Instance.XPGained);
 	}
 }

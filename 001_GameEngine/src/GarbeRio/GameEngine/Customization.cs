@@ -21,6 +21,9 @@ namespace GarbeRio.GameEngine
 			public int quick;
 			public int normal;
 			public int slow;
+			// The unit's health before and after the fight's damage.
+			public int healthBefore;
+			public int healthAfter;
 			
 			public int Total
 			{
@@ -66,6 +69,10 @@ namespace GarbeRio.GameEngine
 			// parameters and the returned result reflect damage after toughness. For example,
 			// strike 3 against toughness 1 reports 2, but damageTaken still grows by 3.
 			FIGHT_RESULT result = CheckFightResult(attacker, defender, out attackerDamageWithToughness, out defenderDamageWithToughness, true, attacker.TakesDamage(defender, true), defender.TakesDamage(attacker, false));
+			attackerDamageWithToughness.healthBefore = attacker.HPLeft;
+			attackerDamageWithToughness.healthAfter = attacker.HPLeft - attackerDamageWithToughness.Total;
+			defenderDamageWithToughness.healthBefore = defender.HPLeft;
+			defenderDamageWithToughness.healthAfter = defender.HPLeft - defenderDamageWithToughness.Total;
 					
 			// AI triggers
 			if (AIExtensions.OkToFireEvents())

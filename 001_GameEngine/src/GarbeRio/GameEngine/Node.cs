@@ -49,7 +49,7 @@ namespace GarbeRio.GameEngine
         /// rebuilt without touching them. Player effects are deep-copied, and a null list leaves
         /// the node with none.
         /// </summary>
-        public Node(NodeStats data, List<PlayerEffect> playerEffects)
+        public Node(NodeStats data, List<PlayerEffect> playerEffects = null)
         {
             persistentData = data.MakeCopy();
             persistentData.node = this;

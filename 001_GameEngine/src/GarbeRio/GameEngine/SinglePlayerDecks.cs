@@ -42,6 +42,36 @@ namespace GarbeRio.GameEngine
 			return deck;
 		}
 
+		/// <summary>
+		/// The player's deck in a tutorial game, by the TutorialManager.TutorialProgress of that
+		/// game: the primal base deck, with its three-star cards once the rules games are done.
+		/// </summary>
+		public static List<Deck.CardInfo> GetTutorialPlayerDeck(int tutorial)
+		{
+			const int lastRulesTutorial = 4;
+			int[][] tiers = aiDecks[GameConstants.Faction.PRIMAL];
+			List<Deck.CardInfo> deck = Cards(tiers[0]);
+			if (tutorial > lastRulesTutorial)
+				deck.AddRange(Cards(tiers[1]));
+			return deck;
+		}
+
+		/// <summary>
+		/// The opponent's deck in tutorial game 1 to 7: the three rules games and the first AI game
+		/// against a dominion hero (1 to 4), the first AI game against a primal hero (5), and the
+		/// game with the player's own deck against a dominion (6) or a primal hero (7), which adds
+		/// the three-star cards.
+		/// </summary>
+		public static List<Deck.CardInfo> GetTutorialAIDeck(int tutorial)
+		{
+			bool primal = tutorial == 5 || tutorial == 7;
+			int[][] tiers = aiDecks[primal ? GameConstants.Faction.PRIMAL : GameConstants.Faction.DOMINION];
+			List<Deck.CardInfo> deck = Cards(tiers[0]);
+			if (tutorial >= 6)
+				deck.AddRange(Cards(tiers[1]));
+			return deck;
+		}
+
 		private static List<Deck.CardInfo> Cards(int[] list)
 		{
 			List<Deck.CardInfo> cards = new List<Deck.CardInfo>();

@@ -1,0 +1,6 @@
+public enum CardRarity
+{
+	COMMON,
+	UNCOMMON,
+	RARE
+}

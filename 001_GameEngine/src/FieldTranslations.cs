@@ -1,0 +1,73 @@
+/// <summary>
+/// The numbers of the shop's strings in the translation assets.
+/// </summary>
+public static class FieldTranslations
+{
+	public const int AlreadyElite = 4000;
+	public const int BonusText = 4001;
+	public const int BoosterBack = 4002;
+	public const int BoosterBuy = 4003;
+	public const int BoosterCardCountNoColors = 4004;
+	public const int BoosterColorDistributionForList = 4005;
+	public const int BoosterPurchaseFailureText = 4006;
+	public const int BoosterShop = 4007;
+	public const int BuyBoosterConfirmation = 4008;
+	public const int BuyCancel = 4009;
+	public const int BuyInfluence = 4010;
+	public const int CantSellCard = 4011;
+	public const int CardStore = 4012;
+	public const int ConfirmEliteConvertion = 4013;
+	public const int ConfirmSellCard = 4014;
+	public const int DeckShop = 4015;
+	public const int DominionBoosters = 4016;
+	public const int DominionDescription1 = 4017;
+	public const int DominionDescription2 = 4018;
+	public const int FigBal = 4019;
+	public const int FigRewardSmall = 4020;
+	public const int FigRewardText = 4021;
+	public const int FreeTutorialConfirmation = 4022;
+	public const int InsufficientInfluence = 4023;
+	public const int MaxCopiesOwned = 4024;
+	public const int MenuBearClawRoyalSect = 4025;
+	public const int MenuCardShopHeader = 4026;
+	public const int MenuDAnnansBoggarty = 4027;
+	public const int MenuDragonEnclave = 4028;
+	public const int MenuFactionOsiris = 4029;
+	public const int MenuHerosHeader = 4030;
+	public const int MenuNeutral = 4031;
+	public const int MenuVrilMegaFauna = 4032;
+	public const int MenuZahirAlchemists = 4033;
+	public const int NeedMoreCards = 4034;
+	public const int NetherBoosters = 4035;
+	public const int NetherDescription1 = 4036;
+	public const int NetherDescription2 = 4037;
+	public const int NoText = 4038;
+	public const int PreBuildSelect = 4039;
+	public const int PrimalBoosters = 4040;
+	public const int PrimalDescription1 = 4041;
+	public const int PrimalDescription2 = 4042;
+	public const int RedeemCodes = 4043;
+	public const int RedeemGift = 4044;
+	public const int ShopCardCountLabelWithoutColon = 4045;
+	public const int ShopMenuFigballText = 4046;
+	public const int ShopMenuTextBoosters = 4047;
+	public const int ShopMenuTextCards = 4048;
+	public const int ShopMenuTextDecks = 4049;
+	public const int ShopMenuTextHeroes = 4050;
+	public const int ShopTutFaction = 4051;
+	public const int TitleYourNewCards = 4052;
+	public const int TutorialDeckChoiceText = 4053;
+	public const int WaitBecomingElite = 4054;
+	public const int WaitGettingCards = 4055;
+	public const int WaitGettingElite = 4056;
+	public const int WaitGettingProductInfo = 4057;
+	public const int WaitOpenWebShop = 4058;
+	public const int WaitPurchaseCard = 4059;
+	public const int WaitPurchaseDeck = 4060;
+	public const int WaitPurchaseDisabled = 4061;
+	public const int WaitPurchaseInit = 4062;
+	public const int WaitPurchasingBooster = 4063;
+	public const int WaitPurchasingPlayset = 4064;
+	public const int WaitUpdating = 4065;
+	public const int YesText = 4066;
+}

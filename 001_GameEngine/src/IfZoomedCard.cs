@@ -1,0 +1,6 @@
+/// <summary>
+/// The big view of a card.
+/// </summary>
+public class IfZoomedCard : IfCard
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The tutorial's explanation of a card's numbers.
+/// </summary>
+public class TutorialCardStats : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+// EZGUI stand-in: an animated sprite from a packed atlas.
+public class PackedSprite : AutoSpriteBase
+{
+}

@@ -1,0 +1,4 @@
+// EZGUI stand-in: a sprite of one image.
+public class SimpleSprite : SpriteRoot
+{
+}
