@@ -65,7 +65,7 @@ public class DeckManagement : State
 		DeckEditor.ChangeSubState(DeckEditor.SUB_STATE.EDITING);
 	}
 	
-	protected override void DeleteDeck()
+	protected override void Trigger_DeleteDeck()
 	{
 		DeckEditor.ChangeSubState(DeckEditor.SUB_STATE.DELETE);
 	}

@@ -180,7 +180,7 @@ public abstract class State {
 		DefaultAction(SM_EVENTS.EditDeck);
 	}
 	
-	protected virtual void DeleteDeck()
+	protected virtual void Trigger_DeleteDeck()
 	{
 		DefaultAction(SM_EVENTS.DeleteDeck);
 	}

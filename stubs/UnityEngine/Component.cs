@@ -10,10 +10,21 @@ namespace UnityEngine
 		public GameObject gameObject
 		{
 			get { return gameObject_; }
-			internal set
+			internal set { gameObject_ = value; }
+		}
+
+		/// <summary>
+		/// As in Unity, a component has the name of its game object.
+		/// </summary>
+		public override string name
+		{
+			get { return gameObject_ != null ? gameObject_.name : base.name; }
+			set
 			{
-				gameObject_ = value;
-				name = value.name;
+				if (gameObject_ != null)
+					gameObject_.name = value;
+				else
+					base.name = value;
 			}
 		}
 

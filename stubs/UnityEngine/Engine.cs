@@ -231,7 +231,7 @@ namespace UnityEngine
 		private static object Invoke(object target, MethodInfo method, object value)
 		{
 			ParameterInfo[] parameters = method.GetParameters();
-			object[] args = parameters.Length == 0 ? null : new object[] { value };
+			object[] args = parameters.Length == 0 ? null : new object[] { Convert(value, parameters[0].ParameterType) };
 			try
 			{
 				object result = method.Invoke(target, args);
@@ -244,6 +244,18 @@ namespace UnityEngine
 				Log(e.InnerException);
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// A value typed as text, as the host sends it, becomes the parameter's type.
+		/// </summary>
+		private static object Convert(object value, Type type)
+		{
+			if (!(value is string) || type.IsAssignableFrom(typeof(string)))
+				return value;
+			if (type.IsEnum)
+				return Enum.Parse(type, (string)value);
+			return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		private static bool IsMessage(string name)

@@ -302,9 +302,14 @@ namespace UnityEngine
 				return;
 			foreach (Transform child in transform_.Children())
 				child.gameObject.DestroyNow();
-			foreach (Component component in components.ToArray())
-				component.DestroyNow();
 			destroyed = true;
+			foreach (Component component in components.ToArray())
+			{
+				if (component is Transform)
+					component.destroyed = true;
+				else
+					component.DestroyNow();
+			}
 			if (transform_.parent != null)
 				transform_.parent.children.Remove(transform_);
 			Engine.objects.Remove(this);

@@ -7,8 +7,14 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name;
+		private string name_;
 		internal bool destroyed;
+
+		public virtual string name
+		{
+			get { return name_; }
+			set { name_ = value; }
+		}
 
 		public static implicit operator bool(Object o)
 		{

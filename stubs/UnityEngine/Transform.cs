@@ -71,7 +71,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The child of that name (or path of names); a blank object makes it when missing.
+		/// The child of that name (or path of names); the scene or prefab content that the project
+		/// does not hold, a missing child is made as a blank object.
 		/// </summary>
 		public Transform Find(string name)
 		{
@@ -81,8 +82,6 @@ namespace UnityEngine
 				Transform next = current.children.Find(t => t.name == part && !t.destroyed);
 				if (next == null)
 				{
-					if (!current.gameObject.blank)
-						return null;
 					GameObject made = GameObject.Blank(part);
 					made.transform.SetParentInternal(current);
 					next = made.transform;

@@ -1,0 +1,83 @@
+// The levels: the project holds no Unity scenes, so each level is the list of the screen scripts
+// that the level's code looks for, each on a root object named after it (or after the name or
+// tag the code finds it by). What else a script refers to is filled by the Unity stand-in.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	public static class SceneLoader
+	{
+		private class Root
+		{
+			public string name;
+			public string tag;
+			public Type[] components;
+
+			public Root(Type component)
+				: this(component.Name, null, component)
+			{
+			}
+
+			public Root(string name, string tag, params Type[] components)
+			{
+				this.name = name;
+				this.tag = tag;
+				this.components = components;
+			}
+		}
+
+		private static readonly Dictionary<string, Root[]> levels = new Dictionary<string, Root[]>
+		{
+			{ "Splash", new Root[0] },
+			{ "LoadingScreen", new Root[0] },
+			{ "LoginScreen", new[] { new Root(typeof(LoginHandler)), new Root(typeof(LoginMenu)) } },
+			{ "RegisterScreen", new[] { new Root(typeof(LoginHandler)), new Root(typeof(RegisterMenu)) } },
+			{ "MainMenu", new[] { new Root(typeof(MainMenuManager)), new Root(typeof(NewsManager)), new Root(typeof(NewsView)) } },
+			{ "PlayMenu", new Root[0] },
+			{ "OptionsScreen", new[] { new Root(typeof(LanguageButton_Options)) } },
+			{ "LanguageMenu", new[] { new Root(typeof(LanguageMenuHandler)) } },
+			{ "HelpMenu", new Root[0] },
+			{ "LinksMenu", new[] { new Root(typeof(LinksMenuManager)) } },
+			{ "AccountManagement", new[] { new Root(typeof(AccountMenu)) } },
+			{ "Leaderboard", new Root[0] },
+			{ "QuestsMenu", new[] { new Root(typeof(DailyQuestContainer)), new Root("_QuestManager", null) } },
+			{ "SinglePlayerLobby", new Root[0] },
+			{ "DeckSelection", new[] { new Root(typeof(DeckSelection)) } },
+			{ "DeckManagement", new[] { new Root(typeof(DeckEditor)) } },
+			{ "ShopScreen", new[] { new Root(typeof(Shop)), new Root(typeof(ShopScrollList)) } },
+			{ "FriendMatch", new Root[0] },
+			{ "Tutorial", new Root[0] },
+			{ "MainGame", new[] {
+				new Root("MainGameUIController", "MainGameUIController", typeof(MainGameUIController)),
+				new Root(typeof(GridTest)),
+				new Root(typeof(HandTouchManager)),
+				new Root(typeof(DiscardTouchManager)),
+				new Root(typeof(CreatureInspector)),
+				new Root("GameOverScreen", null, typeof(IfGameOverScreen)),
+				new Root("MenuHandler", null, typeof(MenuHandler)),
+				new Root("MainGameNotifier", "MainGameNotifier", typeof(MessageBar)),
+				new Root("MainGameBarNotifier", "MainGameBarNotifier", typeof(MessageBar)) } },
+		};
+
+		/// <summary>
+		/// Builds the root objects of the level; the stand-in wakes them once all exist.
+		/// </summary>
+		public static void Load(string level)
+		{
+			Root[] roots;
+			if (!levels.TryGetValue(level, out roots))
+			{
+				Debug.LogError("No such level: " + level);
+				return;
+			}
+			foreach (Root root in roots)
+			{
+				GameObject go = new GameObject(root.name, root.components);
+				if (root.tag != null)
+					go.tag = root.tag;
+			}
+		}
+	}
+}
