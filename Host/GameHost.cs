@@ -19,6 +19,7 @@ namespace Host
 		{
 			Engine.Reset();
 			Engine.LevelLoader = SceneLoader.Load;
+			Engine.PrefabContents = SceneLoader.PrefabContents;
 			Engine.Load(() => new GameObject("StateMachine", typeof(StateMachine)));
 		}
 

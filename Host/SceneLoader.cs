@@ -1,6 +1,7 @@
 // The levels: the project holds no Unity scenes, so each level is the list of the screen scripts
 // that the level's code looks for, each on a root object named after it (or after the name or
-// tag the code finds it by). What else a script refers to is filled by the Unity stand-in.
+// tag the code finds it by). What else a script refers to is filled by the Unity stand-in, and
+// the few prefabs whose scripts must be there when they are made are listed here too.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,6 +61,22 @@ namespace Host
 				new Root("MainGameNotifier", "MainGameNotifier", typeof(MessageBar)),
 				new Root("MainGameBarNotifier", "MainGameBarNotifier", typeof(MessageBar)) } },
 		};
+
+		/// <summary>
+		/// The prefabs whose scripts the code needs at once when it instantiates them; any other
+		/// prefab is a blank object.
+		/// </summary>
+		private static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
+		{
+			{ "LanguageMenuHandler.buttonPrefab", new[] { typeof(UIButton), typeof(LanguageButton) } },
+		};
+
+		public static Type[] PrefabContents(string name)
+		{
+			Type[] contents;
+			prefabs.TryGetValue(name, out contents);
+			return contents;
+		}
 
 		/// <summary>
 		/// Builds the root objects of the level; the stand-in wakes them once all exist.

@@ -48,6 +48,14 @@ namespace UnityEngine
 		public static Action<string> LevelLoader;
 
 		/// <summary>
+		/// The scripts a prefab holds, for the prefabs whose scripts must be there when they are
+		/// instantiated; the host sets it. Prefabs are named "Script.field" for a script's prefab
+		/// field and by their path for Resources.Load.
+		/// </summary>
+		public static Func<string, Type[]> PrefabContents;
+		private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+		/// <summary>
 		/// The exceptions that scripts threw; as in Unity they are logged and the frame goes on.
 		/// </summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -188,10 +196,11 @@ namespace UnityEngine
 					Type fieldType = field.FieldType;
 					object value = null;
 					if (fieldType == typeof(GameObject))
-						value = BlankChild(behaviour, field.Name);
+						value = Prefab(behaviour.GetType().Name + "." + field.Name) ?? BlankChild(behaviour, field.Name);
 					else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
 					{
-						if (!IsStandIn(fieldType))
+						value = behaviour.gameObject.components.Find(c => fieldType.IsInstanceOfType(c) && !c.destroyed);
+						if (value == null && !IsStandIn(fieldType))
 							value = Object.FindObjectOfType(fieldType);
 						if (value == null)
 							value = BlankChild(behaviour, field.Name).GetComponent(fieldType);
@@ -200,6 +209,28 @@ namespace UnityEngine
 						field.SetValue(behaviour, value);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The prefab of that name with the scripts the host says it holds; null when the host
+		/// names none.
+		/// </summary>
+		internal static GameObject Prefab(string name)
+		{
+			GameObject prefab;
+			if (prefabs.TryGetValue(name, out prefab) && prefab)
+				return prefab;
+			Type[] contents = PrefabContents == null ? null : PrefabContents(name);
+			if (contents == null)
+				return null;
+			prefab = GameObject.Blank(name.Substring(name.LastIndexOf('.') + 1));
+			prefab.SetActive(false);
+			prefab.keptOnLoad = true;
+			prefab.asset = true;
+			foreach (Type type in contents)
+				prefab.GetComponent(type);
+			prefabs[name] = prefab;
+			return prefab;
 		}
 
 		private static GameObject BlankChild(Component owner, string name)

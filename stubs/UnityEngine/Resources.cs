@@ -27,7 +27,9 @@ namespace UnityEngine
 				foreach (string file in Directory.GetFiles(directory, Path.GetFileName(path) + ".*"))
 					return Asset(file);
 			}
-			GameObject prefab;
+			GameObject prefab = Engine.Prefab(path);
+			if (prefab != null)
+				return prefab;
 			if (!prefabs.TryGetValue(path, out prefab) || !prefab)
 			{
 				prefab = GameObject.Blank(Path.GetFileName(path));
