@@ -24,11 +24,17 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Runs frames until the clock has gone on by the given time.
+		/// Runs frames until the clock has gone on by the given time, at ten times the speed of
+		/// real time, so that what comes from outside (the server's replies) has time to arrive.
 		/// </summary>
 		public static void Run(float seconds)
 		{
-			Engine.Run(seconds, FrameTime);
+			float until = Time.time + seconds;
+			while (Time.time < until - 0.0001f)
+			{
+				Engine.Frame(FrameTime);
+				System.Threading.Thread.Sleep((int)(FrameTime * 100));
+			}
 		}
 
 		public static void Command(string line)

@@ -61,6 +61,15 @@ public class LoginHandler : MonoBehaviour
         MessageCreator._SetPassword(new DelegateResult(SetUserDetailsReply), account, email, pPassword);
     }
 
+    /// <summary>
+    /// The register form's button: the name, password and e-mail address typed into the form.
+    /// </summary>
+    public void Register()
+    {
+        RegisterMenu menu = FindObjectOfType<RegisterMenu>();
+        SetUserDetails(menu.AccountName(), menu.Password(), menu.Email());
+    }
+
     void LoginTimeout(bool wasFacebookLogin)
     {
         this.wasFacebookLogin = wasFacebookLogin;

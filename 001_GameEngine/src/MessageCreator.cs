@@ -108,11 +108,6 @@ public static class MessageCreator
 		Send<GetAccountCreatedReply>(new GetAccountCreatedMessage(Session), reply => callback(reply.error, reply.creationDate));
 	}
 
-	public static void _LogOut()
-	{
-		Send(new LogOutMessage(Session), (DelegateResult)null);
-	}
-
 	#endregion
 
 	#region Collection and decks

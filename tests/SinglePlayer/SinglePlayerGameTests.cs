@@ -15,6 +15,8 @@ public class SinglePlayerGameTests
 		TestSetup.LoadCards();
 		Game.Release();
 		PlayController.Release();
+		MainSupport.Clear();
+		XPManager.CleanXPManager();
 		SinglePlayerGame.ResetState();
 		int heroId;
 		DeckData deck = new DeckData { heroId = 62 };

@@ -15,8 +15,21 @@ public static class HostHelper
 		return folder;
 	}
 
+	/// <summary>
+	/// A new run of the program: the game's static state of an earlier test goes too, as it
+	/// would with a new process.
+	/// </summary>
 	public static void Boot()
 	{
+		ConnectionManager.ResetSession();
+		SinglePlayerGame.ResetState();
+		SinglePlayerGame.offlineGame = true;
+		XPManager.CleanXPManager();
+		TutorialManager.Release();
+		TutorialUIController.Release();
+		GarbeRio.GameEngine.Game.Release();
+		GarbeRio.GameEngine.PlayController.Release();
+		FriendMatch.Reset();
 		GameHost.Start();
 		GameHost.Run(0.5f);
 	}

@@ -103,12 +103,6 @@ namespace Messages {
         public GetAccountCreatedMessage(int sessionIdP) : base(sessionIdP) { }
     }
 
-    [Serializable]
-    public class LogOutMessage : ToServerMessage {
-        public LogOutMessage() { }
-        public LogOutMessage(int sessionIdP) : base(sessionIdP) { }
-    }
-
     // Server replies/messages
 
     [Serializable]

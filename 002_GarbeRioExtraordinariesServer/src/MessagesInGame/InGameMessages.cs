@@ -30,15 +30,6 @@ namespace MessagesInGame {
     }
 
     [Serializable]
-    public class MatchOverMessage : ToServerMessage {
-        public int winner;
-        public int victoryType;
-
-        public MatchOverMessage() { }
-        public MatchOverMessage(int sessionIdP) : base(sessionIdP) { }
-    }
-
-    [Serializable]
     public class PlayerMoveMessage : ToOpponentMessage {
         public int moveType;
         public int playerId;
