@@ -44,7 +44,7 @@ namespace Host
 			{ "AccountManagement", new[] { new Root(typeof(AccountMenu)) } },
 			{ "Leaderboard", new Root[0] },
 			{ "QuestsMenu", new[] { new Root(typeof(DailyQuestContainer)), new Root("_QuestManager", null) } },
-			{ "SinglePlayerLobby", new Root[0] },
+			{ "SinglePlayerLobby", new[] { new Root(typeof(SinglePlayerLobbyMenu)) } },
 			{ "DeckSelection", new[] { new Root(typeof(DeckSelection)) } },
 			{ "DeckManagement", new[] { new Root(typeof(DeckEditor)) } },
 			{ "ShopScreen", new[] { new Root(typeof(Shop)), new Root(typeof(ShopScrollList)) } },

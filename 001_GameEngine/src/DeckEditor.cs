@@ -69,11 +69,11 @@ public class DeckEditor : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The hero of the new deck; editing starts.
+	/// The hero of the new deck, one the player owns; editing starts.
 	/// </summary>
 	public void SelectHero(int heroClass)
 	{
-		if (subState != SUB_STATE.CREATE_NEW || !(CardManager.GetReferenceCard(heroClass) is Hero))
+		if (subState != SUB_STATE.CREATE_NEW || !(CardManager.GetReferenceCard(heroClass) is Hero) || CardStorage.Instance.GetCardCountFromPoolNoEx(heroClass) == 0)
 			return;
 		deck = new DeckData { heroId = heroClass, name = Translations.GetString(CardManager.GetReferenceCard(heroClass).NameKey) };
 		StateMachine.CurrentStateObject<DeckManagement>().deckBeingEdited = deck;
@@ -117,6 +117,7 @@ public class DeckEditor : MonoBehaviour
 		if (subState != SUB_STATE.EDITING || !CanAdd(cardClass))
 		{
 			message = Translations.GetString(FieldTranslations.MaxCopiesOwned, InDeck(cardClass));
+			Debug.Log(message);
 			return;
 		}
 		Move(cardClass, deckEdit, cardPoolEdit);
@@ -141,6 +142,10 @@ public class DeckEditor : MonoBehaviour
 			target.count++;
 		from.Changed();
 		to.Changed();
+		int total = 0;
+		foreach (CardCountData count in Instance.deckEdit.Cards)
+			total += count.count;
+		Debug.Log("Deck: " + total + " cards");
 	}
 
 	/// <summary>

@@ -26,7 +26,16 @@ public class DeckSelection : MonoBehaviour
 	{
 		Debug.Log(title);
 		for (int slot = 0; slot < CardStorage.Instance.GetDeckList().Count; slot++)
-			Debug.Log(slot + ": " + CardStorage.Instance.GetDeckList()[slot].name + (CardStorage.IsValidDeck(CardStorage.Instance.GetDeck(slot)) ? string.Empty : " (not playable)"));
+			Debug.Log(slot + ": " + CardStorage.Instance.GetDeckList()[slot].name + (Playable(CardStorage.Instance.GetDeck(slot)) ? string.Empty : " (not playable)"));
+	}
+
+	/// <summary>
+	/// A deck with a hero and cards can be played; the game's own starter decks hold fewer cards
+	/// than a deck built in the editor must.
+	/// </summary>
+	private static bool Playable(GarbeRio.Extraordinaries.Server.DeckData deck)
+	{
+		return deck.heroId != 0 && deck.cards.Count > 0;
 	}
 
 	/// <summary>
@@ -34,7 +43,7 @@ public class DeckSelection : MonoBehaviour
 	/// </summary>
 	public void Choose(int slot)
 	{
-		if (slot < 0 || slot >= CardStorage.Instance.GetDeckList().Count || !CardStorage.IsValidDeck(CardStorage.Instance.GetDeck(slot)))
+		if (slot < 0 || slot >= CardStorage.Instance.GetDeckList().Count || !Playable(CardStorage.Instance.GetDeck(slot)))
 			return;
 		SaveManager.SetLastChosenDeck(slot);
 		if (chosen != null)

@@ -377,6 +377,23 @@ public class SinglePlayerGame
         return totalXP;
 	}
 
+    /// <summary>
+    /// Fills the selectable opponents around the player's level, each with a random hero of an
+    /// alliance that has single-player decks and a random scenario unlocked at its level.
+    /// </summary>
+    public void CreateScenarios(int playerLevel)
+    {
+        int[] levelOffsets = { -1, 0, 1, 2, 4 };
+        System.Collections.Generic.List<Card> heroes = CardManager.GetCardsMatching(c => c is Hero &&
+            (c.Faction == GameConstants.Faction.PRIMAL || c.Faction == GameConstants.Faction.DOMINION || c.Faction == GameConstants.Faction.NETHER));
+        for (int i = 0; i < SPConfig.SP_MAX_SELECTABLE_ENEMIES; ++i)
+        {
+            int level = UnityEngine.Mathf.Clamp(playerLevel + levelOffsets[i], 1, SPConfig.SP_MAX_LEVEL);
+            Hero hero = heroes[JalririaRandom.Range(0, heroes.Count)] as Hero;
+            currentScenarios[i] = new EnemyScenario(EnemyScenario.GetRandomScenario(level), hero, level, GetStarRatingForLevel(level), i);
+        }
+    }
+
     public void ClearScenarios()
     {
 		for (int i = 0; i < currentScenarios.Length; ++i)

@@ -187,6 +187,7 @@ namespace UnityEngine
 		{
 			if (IsStandIn(behaviour.GetType()))
 				return;
+			List<object> filled = new List<object>();
 			for (Type type = behaviour.GetType(); type != null && !IsStandIn(type); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -199,14 +200,21 @@ namespace UnityEngine
 						value = Prefab(behaviour.GetType().Name + "." + field.Name) ?? BlankChild(behaviour, field.Name);
 					else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
 					{
-						value = behaviour.gameObject.components.Find(c => fieldType.IsInstanceOfType(c) && !c.destroyed);
+						if (!typeof(Transform).IsAssignableFrom(fieldType))
+							value = behaviour.gameObject.components.Find(c => fieldType.IsInstanceOfType(c) && !c.destroyed);
 						if (value == null && !IsStandIn(fieldType))
 							value = Object.FindObjectOfType(fieldType);
+						// Two references of one type stand for two objects.
+						if (filled.Contains(value))
+							value = null;
 						if (value == null)
 							value = BlankChild(behaviour, field.Name).GetComponent(fieldType);
 					}
 					if (value != null)
+					{
 						field.SetValue(behaviour, value);
+						filled.Add(value);
+					}
 				}
 			}
 		}
