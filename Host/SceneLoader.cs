@@ -51,12 +51,13 @@ namespace Host
 			{ "FriendMatch", new Root[0] },
 			{ "Tutorial", new Root[0] },
 			{ "MainGame", new[] {
+				// The game-over screen hears the end of a match before the controller shows it.
+				new Root("GameOverScreen", null, typeof(IfGameOverScreen)),
 				new Root("MainGameUIController", "MainGameUIController", typeof(MainGameUIController)),
 				new Root(typeof(GridTest)),
-				new Root(typeof(HandTouchManager)),
-				new Root(typeof(DiscardTouchManager)),
+				new Root("HandTouchManager", null, typeof(HandTouchManager), typeof(BoxCollider)),
+				new Root("DiscardTouchManager", null, typeof(DiscardTouchManager), typeof(BoxCollider)),
 				new Root(typeof(CreatureInspector)),
-				new Root("GameOverScreen", null, typeof(IfGameOverScreen)),
 				new Root("MenuHandler", null, typeof(MenuHandler)),
 				new Root("MainGameNotifier", "MainGameNotifier", typeof(MessageBar)),
 				new Root("MainGameBarNotifier", "MainGameBarNotifier", typeof(MessageBar)) } },

@@ -7,12 +7,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Loads the shipped card database as the program's start does.
+/// Loads the shipped card database as the program's start does, with no screen of an earlier
+/// test left to hear the engine's events.
 /// </summary>
 public static class TestSetup
 {
 	public static void LoadCards()
 	{
+		Engine.Reset();
 		CardManager.Initialize((Resources.Load("CardDatabase") as TextAsset).text, null);
 	}
 }

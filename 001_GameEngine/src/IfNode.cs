@@ -2,7 +2,8 @@ using GarbeRio.GameEngine;
 using UnityEngine;
 
 /// <summary>
-/// A node of the board on the match screen; pressing it selects the node.
+/// A node of the board on the match screen, named after its column and row; pressing it selects
+/// the node.
 /// </summary>
 public class IfNode : MonoBehaviour
 {
@@ -11,6 +12,9 @@ public class IfNode : MonoBehaviour
 	public void SetNode(Node node)
 	{
 		this.node = node;
+		int x, y;
+		Game.Instance.Grid.GetIndexFromReference(node, out x, out y);
+		gameObject.name = "Node" + x + "," + y;
 	}
 
 	/// <summary>

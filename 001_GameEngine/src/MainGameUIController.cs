@@ -123,8 +123,7 @@ public class MainGameUIController : MonoBehaviour
 	private void Start()
 	{
 		// AI is false here, so this controller also subscribes to GameOverEvent. The AI pollers
-		// call RegisterEventHandlers(true) again on every move, which adds the other handlers
-		// again each time.
+		// call RegisterEventHandlers(true) again on every move, which replaces the other handlers.
 		RegisterEventHandlers(false);
 	
 		// Only networked games run the turn and idle timers; local, local-AI and tutorial games
@@ -184,6 +183,7 @@ public class MainGameUIController : MonoBehaviour
 	
 	public void RegisterEventHandlers(bool AI)
 	{
+		UnregisterEventHandlers(AI);
 		Ability.TargetingRequiredEvent += this.AbilityTargetingHandler;
 		Ability.SacrificeRequiredEvent += this.SacrificeTargetingHandler;
 		// GameOverEvent is skipped when AI is true, so repeated AI registrations never add
@@ -415,7 +415,10 @@ public class MainGameUIController : MonoBehaviour
 		
 		yield return new WaitForSeconds(1.2f);
 
-		// Input is unlocked only after the fight animation; the lock itself is taken elsewhere.
+		// The fight is over with its animation: the queued board changes run, and input is
+		// unlocked; the lock itself is taken elsewhere.
+		OngoingFight = false;
+		OngoingAnimation = false;
 		UIManager.instance.UnlockInput();
 	}
 	
@@ -448,6 +451,8 @@ public class MainGameUIController : MonoBehaviour
 		// RestOfTheBattle plays the recoil separately.
 		yield return new WaitForSeconds(2.2f);
 
+		OngoingFight = false;
+		OngoingAnimation = false;
 		UIManager.instance.UnlockInput();
 	}
 	

@@ -286,9 +286,7 @@ namespace UnityEngine
 				if (go.tag == tag && go.activeInHierarchy && !go.destroyed)
 					return go;
 			}
-			GameObject made = Blank(tag);
-			made.tag = tag;
-			return made;
+			return null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

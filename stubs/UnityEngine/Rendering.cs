@@ -87,11 +87,20 @@ namespace UnityEngine
 		public bool orthographic = true;
 
 		/// <summary>
-		/// The object tagged MainCamera.
+		/// The object tagged MainCamera; a scene has one, so a blank camera stands for it.
 		/// </summary>
 		public static Camera main
 		{
-			get { return GameObject.FindWithTag("MainCamera").GetComponent<Camera>(); }
+			get
+			{
+				GameObject camera = GameObject.FindWithTag("MainCamera");
+				if (camera == null)
+				{
+					camera = GameObject.Blank("Main Camera");
+					camera.tag = "MainCamera";
+				}
+				return camera.GetComponent<Camera>();
+			}
 		}
 
 		public static Camera mainCamera
