@@ -16,6 +16,14 @@ public class MatchScreenTests
 		HostHelper.GoTo(STATES.LoginScreen);
 		LoginMenu.StartOfflineMode();
 		Host.GameHost.Run(0.5f);
+		FromMainMenuToMatch(opponent);
+	}
+
+	/// <summary>
+	/// From the main menu to the match of a single-player game with the first deck.
+	/// </summary>
+	public static void FromMainMenuToMatch(int opponent)
+	{
 		HostHelper.Expect(STATES.PlayMenu, "PlayMenuScreen");
 		HostHelper.Expect(STATES.SinglePlayerLobby, "OfflineGame");
 		HostHelper.Expect(STATES.DeckSelection, "send SinglePlayerLobbyMenu Choose " + opponent);
