@@ -4,6 +4,7 @@
 // the few prefabs whose scripts must be there when they are made are listed here too.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -15,6 +16,10 @@ namespace Host
 			public string name;
 			public string tag;
 			public Type[] components;
+			/// <summary>
+			/// The lists of scene objects a script holds, by field name, with how many it holds.
+			/// </summary>
+			public Dictionary<string, int> lists = new Dictionary<string, int>();
 
 			public Root(Type component)
 				: this(component.Name, null, component)
@@ -43,7 +48,7 @@ namespace Host
 			{ "LinksMenu", new[] { new Root(typeof(LinksMenuManager)) } },
 			{ "AccountManagement", new[] { new Root(typeof(AccountMenu)) } },
 			{ "Leaderboard", new Root[0] },
-			{ "QuestsMenu", new[] { new Root(typeof(DailyQuestContainer)), new Root("_QuestManager", null) } },
+			{ "QuestsMenu", new[] { new Root(typeof(DailyQuestContainer)) { lists = { { "_dailyPos", 3 } } }, new Root("_QuestManager", null) } },
 			{ "SinglePlayerLobby", new[] { new Root(typeof(SinglePlayerLobbyMenu)) } },
 			{ "DeckSelection", new[] { new Root(typeof(DeckSelection)) } },
 			{ "DeckManagement", new[] { new Root(typeof(DeckEditor)) } },
@@ -58,6 +63,7 @@ namespace Host
 				new Root("HandTouchManager", null, typeof(HandTouchManager), typeof(BoxCollider)),
 				new Root("DiscardTouchManager", null, typeof(DiscardTouchManager), typeof(BoxCollider)),
 				new Root(typeof(CreatureInspector)),
+				new Root(typeof(ZoomedCardView)),
 				new Root("MenuHandler", null, typeof(MenuHandler)),
 				new Root("MainGameNotifier", "MainGameNotifier", typeof(MessageBar)),
 				new Root("MainGameBarNotifier", "MainGameBarNotifier", typeof(MessageBar)) } },
@@ -80,6 +86,21 @@ namespace Host
 		}
 
 		/// <summary>
+		/// Fills a script's list of scene transforms with that many objects under its own.
+		/// </summary>
+		private static void FillList(Component script, string field, int count)
+		{
+			FieldInfo info = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			List<Transform> list = (List<Transform>)info.GetValue(script);
+			for (int i = 0; i < count; i++)
+			{
+				GameObject place = new GameObject(field + i);
+				place.transform.parent = script.transform;
+				list.Add(place.transform);
+			}
+		}
+
+		/// <summary>
 		/// Builds the root objects of the level; the stand-in wakes them once all exist.
 		/// </summary>
 		public static void Load(string level)
@@ -95,6 +116,8 @@ namespace Host
 				GameObject go = new GameObject(root.name, root.components);
 				if (root.tag != null)
 					go.tag = root.tag;
+				foreach (KeyValuePair<string, int> list in root.lists)
+					FillList(go.GetComponent(root.components[0]), list.Key, list.Value);
 			}
 		}
 	}

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// A card of the hand, of a discard pile or of the board on the match screen, which the player
 /// plays by selecting it and then a node. A tap on its button selects it. Its object is named
-/// after the card's id, and the local player's cards are logged as they appear.
+/// after the card's id when it is a card of the match, and the local player's are logged as they
+/// appear.
 /// </summary>
 public class IfMainGameCard : IfCard
 {
@@ -18,10 +19,15 @@ public class IfMainGameCard : IfCard
 
 	private void Start()
 	{
-		gameObject.name = "Card" + Card.CardID;
 		GetComponent<UIButton>().AddInputDelegate(ButtonInput);
-		if (Game.Instance != null && Card.Owner == Game.Instance.LocalPlayerID && !(Card is Hero))
-			Debug.Log(gameObject.name + ": " + Translations.GetString(Card.NameKey) + (this is IfMiniCard ? " on the board" : IsDiscarded ? " discarded" : " in hand"));
+		// Only the match's own cards are named; the menus' and the inspector's pictures of a card
+		// are not.
+		Game game = Game.Instance;
+		if (game == null || IsDiscarded || (game.Grid.GetCardWithID(Card.CardID) != Card && !game.PlayerWithID(Card.Owner).HandCards.cards.Contains(Card)))
+			return;
+		gameObject.name = "Card" + Card.CardID;
+		if (Card.Owner == game.LocalPlayerID)
+			Debug.Log(gameObject.name + ": " + Translations.GetString(Card.NameKey) + (this is IfMiniCard ? " on the board" : " in hand"));
 	}
 
 	private void ButtonInput(ref POINTER_INFO ptr)

@@ -18,6 +18,7 @@ public class IfMiniCard : IfMainGameCard
 	private CardStatIndicatorCommon statIndicator;
 	public FLASH_COLOR? lastFlash;
 	public int shownChange;
+	private bool refreshPending;
 
 	public CardStatIndicatorCommon StatIndicator
 	{
@@ -46,9 +47,21 @@ public class IfMiniCard : IfMainGameCard
 		lastFlash = color;
 	}
 
+	/// <summary>
+	/// Shows the change; the numbers follow on the next frame, once the engine has finished the
+	/// play that changed them.
+	/// </summary>
 	public void ShowDamageEffect(int change)
 	{
 		shownChange = change;
+		refreshPending = true;
+	}
+
+	private void Update()
+	{
+		if (!refreshPending)
+			return;
+		refreshPending = false;
 		Refresh();
 	}
 

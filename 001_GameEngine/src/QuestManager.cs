@@ -178,6 +178,8 @@ public class QuestManager
 				quest.completionDate = DateTime.UtcNow;
 			}
 			MessageCreator._UpdateQuest(ToData(quest));
+			if (quest.status == QuestStatus.COMPLETE)
+				Claim(quest);
 		}
 	}
 
@@ -188,20 +190,19 @@ public class QuestManager
 	}
 
 	/// <summary>
-	/// Claims the reward of a completed quest; the server pays it.
+	/// Claims the reward of a quest just completed; the server pays it, and the quests are
+	/// downloaded again with the one that waited for it.
 	/// </summary>
-	public void Claim(Quest quest, DelegateResult done)
+	private void Claim(Quest quest)
 	{
 		MessageCreator._ClaimQuestReward((error, reward, newInfluence) =>
 		{
-			if (error == null)
-			{
-				quest.status = QuestStatus.CLAIMED;
-				if (reward.cardId != 0)
-					CardStorage.Instance.AddCardToPool(reward.cardId);
-			}
-			if (done != null)
-				done(error);
+			if (error != null)
+				return;
+			quest.status = QuestStatus.CLAIMED;
+			if (reward.cardId != 0)
+				CardStorage.Instance.AddCardToPool(reward.cardId);
+			Init();
 		}, quest.id);
 	}
 

@@ -3,7 +3,9 @@ using GarbeRio.GameEngine;
 using UnityEngine;
 
 /// <summary>
-/// The big view of one card, over the screen, until it is dismissed.
+/// The big view of one card, over the screen, until it is dismissed. On the match screen it shows
+/// the card the screen zooms in on (one the opponent has just used, or one the player asked to
+/// see), and its dismissal takes the screen back to where it was.
 /// </summary>
 public class ZoomedCardView : MonoBehaviour
 {
@@ -28,6 +30,18 @@ public class ZoomedCardView : MonoBehaviour
 	private void Awake()
 	{
 		instance = this;
+		MainGameUIController.UIModeChanged += HandleUIModeChanged;
+	}
+
+	private void OnDestroy()
+	{
+		MainGameUIController.UIModeChanged -= HandleUIModeChanged;
+	}
+
+	private void HandleUIModeChanged(MainGameUIController.UI_MODE newMode, MainGameUIController.UI_MODE oldMode)
+	{
+		if (newMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW || newMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW_NON_BATCHED)
+			BringIn(MainGameUIController.Instance.ZoomedCard, false, MainGameUIController.Instance.ReturnToPreviousMode);
 	}
 
 	public Card DisplayedCard

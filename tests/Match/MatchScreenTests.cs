@@ -59,7 +59,12 @@ public class MatchScreenTests
 		}
 		HostHelper.Do("send MainGameUIController EndTurn");
 		for (int i = 0; i < 300 && game.PlayerIDWithTurn != game.LocalPlayerID && !game.IsGameOver; i++)
+		{
 			Host.GameHost.Run(1f);
+			// The AI waits while the player looks at an action it has just used.
+			if (MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.ZOOMED_CARD_VIEW)
+				HostHelper.Do("send ZoomedCardView Dismiss");
+		}
 		Assert.True(game.PlayerIDWithTurn == game.LocalPlayerID || game.IsGameOver, "the AI's turn did not end: " + MainGameUIController.Instance.UIMode + ", fight " + MainGameUIController.Instance.OngoingFight);
 	}
 

@@ -43,6 +43,7 @@ public class XPTests : IDisposable
 		Assert.Equal(2, XPManager.Instance.currentLevel);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<LevelUpView>());
 
+		int before = ServerHelper.Reply<int>(done => MessageCreator._GetInfluence((error, amount) => done(amount)));
 		HostHelper.Do("send LevelUpView(Clone) BackgroundPressed");
 		HostHelper.Do("send LevelUpView(Clone) ButtonUnlockUncommonCardPressed", 1f);
 		HostHelper.Do("send LevelUpView(Clone) ButtonRedrawCommonCardPressed", 1f);
@@ -53,10 +54,7 @@ public class XPTests : IDisposable
 
 		Assert.Equal(owned + 2, OwnedCards());
 
-		int influence = -1;
-		MessageCreator._GetInfluence((error, amount) => influence = amount);
-		Host.GameHost.Run(1f);
-		Assert.Equal(500 - 100 - 20, influence);
+		Assert.Equal(before - 100 - 20, ServerHelper.Reply<int>(done => MessageCreator._GetInfluence((error, amount) => done(amount))));
 	}
 
 	private static int OwnedCards()
@@ -77,20 +75,6 @@ public class LevelRuleTests : IDisposable
 		server.Stop();
 	}
 
-	/// <summary>
-	/// A reply of the server, waited for on the game's frames.
-	/// </summary>
-	private static T Reply<T>(Action<Action<T>> send)
-	{
-		T result = default(T);
-		bool received = false;
-		send(value => { result = value; received = true; });
-		for (int i = 0; i < 20 && !received; i++)
-			Host.GameHost.Run(0.2f);
-		Assert.True(received);
-		return result;
-	}
-
 	[Fact]
 	public void LevelsFollowTheRequirementsAndALockedCardNeedsTheInfluence()
 	{
@@ -101,18 +85,18 @@ public class LevelRuleTests : IDisposable
 
 		HostHelper.NewInstall();
 		HostHelper.Boot();
-		Assert.Null(Reply<string>(done => MessageCreator._Register((error, account) => done(error), "jon", "pw1")));
-		Assert.Null(Reply<string>(done => MessageCreator._LogIn(error => done(error), "jon", "pw1")));
-		Assert.Null(Reply<string>(done => MessageCreator._GainedXP(error => done(error), SPConfig.XPRequirement(9))));
-		var rewards = Reply<System.Collections.Generic.List<GarbeRio.Extraordinaries.Server.RewardCards>>(done =>
+		Assert.Null(ServerHelper.Reply<string>(done => MessageCreator._Register((error, account) => done(error), "jon", "pw1")));
+		Assert.Null(ServerHelper.Reply<string>(done => MessageCreator._LogIn(error => done(error), "jon", "pw1")));
+		Assert.Null(ServerHelper.Reply<string>(done => MessageCreator._GainedXP(error => done(error), SPConfig.XPRequirement(9))));
+		var rewards = ServerHelper.Reply<System.Collections.Generic.List<GarbeRio.Extraordinaries.Server.RewardCards>>(done =>
 			MessageCreator._GetUserInfoAndCards((error, info, pool, decks, a, b, c, d, e, sets, f, g, h, i, j) => done(sets)));
 		Assert.Equal(9, rewards.Count);
 		Assert.All(rewards, set => Assert.Equal(set.level % 5 == 0, set.uncommon != null));
 		Assert.Equal(new[] { 10 }, rewards.FindAll(set => set.rare != null).ConvertAll(set => set.level).ToArray());
 
-		Assert.Null(Reply<string>(done => MessageCreator._UnlockCardReward((error, card) => done(error), (int)CardRarity.RARE, 2)));
-		Assert.Null(Reply<string>(done => MessageCreator._UnlockCardReward((error, card) => done(error), (int)CardRarity.RARE, 3)));
-		Assert.Equal("Not enough influence", Reply<string>(done => MessageCreator._UnlockCardReward((error, card) => done(error), (int)CardRarity.UNCOMMON, 4)));
-		Assert.Equal(0, Reply<int>(done => MessageCreator._GetInfluence((error, influence) => done(influence))));
+		Assert.Null(ServerHelper.Reply<string>(done => MessageCreator._UnlockCardReward((error, card) => done(error), (int)CardRarity.RARE, 2)));
+		Assert.Null(ServerHelper.Reply<string>(done => MessageCreator._UnlockCardReward((error, card) => done(error), (int)CardRarity.RARE, 3)));
+		Assert.Equal("Not enough influence", ServerHelper.Reply<string>(done => MessageCreator._UnlockCardReward((error, card) => done(error), (int)CardRarity.UNCOMMON, 4)));
+		Assert.Equal(0, ServerHelper.Reply<int>(done => MessageCreator._GetInfluence((error, influence) => done(influence))));
 	}
 }
