@@ -32,6 +32,7 @@ public class NewsXmlParser
 			foreach (XmlElement content in item.GetElementsByTagName("content"))
 				news.AddContent(Language(content), content.InnerText.Trim());
 			manager.AddNews(news);
+			UnityEngine.Debug.Log("News " + news.Date.ToString("u") + ": " + news.Title);
 		}
 	}
 

@@ -17,6 +17,7 @@ namespace GameServer
 		public int platform;
 		public bool passwordSetByUser;
 		public DateTime created = DateTime.UtcNow;
+		public DateTime lastRetentionAward = DateTime.UtcNow.Date;
 
 		public int influence = StartingInfluence;
 		public int influenceSpent;

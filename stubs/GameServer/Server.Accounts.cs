@@ -9,6 +9,8 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		private const int RetentionAwardInfluence = 10;
+
 		private static bool IsEmail(string account)
 		{
 			return account != null && Regex.IsMatch(account, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
@@ -168,9 +170,19 @@ namespace GameServer
 			return new ReplyMessage();
 		}
 
+		/// <summary>
+		/// The account's age in days; asking it on a day the player has not yet come back pays
+		/// the retention award.
+		/// </summary>
 		private ReplyMessage Handle(Connection connection, GetAccountCreatedMessage message)
 		{
-			return new GetAccountCreatedReply { creationDate = (int)(DateTime.UtcNow - connection.account.created).TotalDays };
+			Account account = connection.account;
+			if (account.lastRetentionAward < DateTime.UtcNow.Date)
+			{
+				account.lastRetentionAward = DateTime.UtcNow.Date;
+				account.influence += RetentionAwardInfluence;
+			}
+			return new GetAccountCreatedReply { creationDate = (int)(DateTime.UtcNow - account.created).TotalDays };
 		}
 
 	}

@@ -196,7 +196,7 @@ namespace UnityEngine
 						continue;
 					Type fieldType = field.FieldType;
 					object value = null;
-					if (fieldType == typeof(GameObject))
+					if (fieldType == typeof(GameObject) || fieldType == typeof(Object))
 						value = Prefab(behaviour.GetType().Name + "." + field.Name) ?? BlankChild(behaviour, field.Name);
 					else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
 					{

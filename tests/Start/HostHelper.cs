@@ -52,9 +52,9 @@ public static class HostHelper
 		GameHost.Run(0.5f);
 	}
 
-	public static void Expect(STATES state, string command)
+	public static void Expect(STATES state, string command, float seconds = 0.5f)
 	{
-		Do(command);
+		Do(command, seconds);
 		Assert.Equal(state, StateMachine.currentState);
 	}
 }
