@@ -70,4 +70,6 @@ public static class FieldTranslations
 	public const int WaitPurchasingPlayset = 4064;
 	public const int WaitUpdating = 4065;
 	public const int YesText = 4066;
+	public const int PlaysetShop = 4067;
+	public const int ShopMenuTextPlaysets = 4068;
 }

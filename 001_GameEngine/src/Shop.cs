@@ -517,6 +517,15 @@ public class Shop : MonoBehaviour
 				Debug.LogError("Card trading not implemented");
 				break;
 			
+			case SUB_STATE.PLAYSETS:
+				menuTitleHeader.SetString(FieldTranslations.PlaysetShop);
+				menuSubHeader.SetString(string.Empty);
+				EnableLoader(Translations.GetString(FieldTranslations.WaitGettingProductInfo));
+				loader.EnableCancelButton(LoaderBackButton);
+				MessageCreator._GetPlaysetProducts(MoveToPlaysetsSubstate);
+				waitingToMoveToState = SUB_STATE.PLAYSETS;
+				break;
+
 			case SUB_STATE.VOUCHERS:
 				menuTitleHeader.SetString(FieldTranslations.RedeemCodes);
 				menuSubHeader.SetString(string.Empty);
@@ -575,6 +584,14 @@ public class Shop : MonoBehaviour
 			0, 0,
 			MainCallback, SUB_STATE.STARTER_DECKS,
 			null, false, 0 );
+		
+		shopList.AddItem( Translations.GetString( FieldTranslations.PlaysetShop ),
+			Translations.GetString( FieldTranslations.ShopMenuTextPlaysets ),
+			string.Empty,
+			this.GetSpriteFor( ICON.PLAYSET ),
+			0, 0,
+			MainCallback, SUB_STATE.PLAYSETS,
+			null, true, 0 );
 		
 		shopList.AddItem( Translations.GetString( FieldTranslations.MenuHerosHeader),
 			Translations.GetString( FieldTranslations.ShopMenuTextHeroes),
@@ -826,6 +843,40 @@ public class Shop : MonoBehaviour
 		FinishedSubstateTransition();
 	}
 	
+	/// <summary>
+	/// One row for each cabal's playset, which PurchasePlayset buys.
+	/// </summary>
+	void MoveToPlaysetsSubstate(string error, List<PlaysetProduct> products)
+	{
+		if (waitingToMoveToState != SUB_STATE.PLAYSETS)
+		{
+			return;
+		}
+
+		if (error != null)
+		{
+			changeSubState(SUB_STATE.MAIN);
+			return;
+		}
+
+		this.playsetProducts = products;
+		bool listItemMode = false;
+		foreach (PlaysetProduct product in products)
+		{
+			GameConstants.Faction faction = (GameConstants.Faction) product.cabal;
+			shopList.AddItem( GameConstants.GetNameForFaction(faction, false),
+				Translations.GetString( FieldTranslations.ShopMenuTextPlaysets ),
+				product.price + " ~",
+				this.GetSpriteFor( ICON.PLAYSET ),
+				0, 0,
+				PurchasePlayset, faction,
+				null, listItemMode, 0 );
+			listItemMode = !listItemMode;
+		}
+
+		FinishedSubstateTransition();
+	}
+
 	void MoveToDecksSubstate(string error, List<DeckProduct> products)
 	{
 		if (waitingToMoveToState != SUB_STATE.STARTER_DECKS

@@ -3,8 +3,8 @@ using GarbeRio.GameEngine;
 using UnityEngine;
 
 /// <summary>
-/// The shop's list: it makes a ShopListItem a row from its prefab and joins the row's buttons to
-/// the row's callback.
+/// The shop's list: it makes a ShopListItem a row from its prefab, named Row0 and on, and joins the
+/// row's buttons to the row's callback.
 /// </summary>
 public class ShopScrollList : MonoBehaviour
 {
@@ -50,6 +50,7 @@ public class ShopScrollList : MonoBehaviour
 		bool alternativeLook, int type, bool enabled)
 	{
 		var itemGO = (GameObject) Instantiate(listItemPrefab);
+		itemGO.name = "Row" + itemsInUse.Count;
 		var item = itemGO.GetComponent<ShopListItem>();
 
 		// Rows of type 1 are boosters, of type 2 decks; a deck row's own button and its buy button
@@ -73,6 +74,7 @@ public class ShopScrollList : MonoBehaviour
 		item.Initialize(title, description, price, count, colorDistribution, icon, newCount, goldCount, callback, data, card, alternativeLook, type, enabled);
 		ScrollList.AddItem(itemGO);
 		itemsInUse.Add(item);
+		Debug.Log(itemGO.name + ": " + title + (string.IsNullOrEmpty(price) ? string.Empty : " " + price) + (goldCount > 0 ? " (owned " + goldCount + ")" : string.Empty));
 		return item;
 	}
 

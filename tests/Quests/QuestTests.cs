@@ -39,7 +39,8 @@ public class QuestTests : IDisposable
 		Host.GameHost.Run(1f);
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<DailyQuestItem>().Length);
 		string[] names = UnityEngine.Object.FindObjectsOfType<SpriteText>().Where(t => t.name == "_questNameText").Select(t => t.Text).ToArray();
-		Assert.Equal(QuestManager.Instance.GetDailies().Select(q => q.Name).OrderBy(n => n), names.OrderBy(n => n));
+		// A daily done in the match shows the screen's title for a finished one.
+		Assert.Equal(QuestManager.Instance.GetDailies().Select(q => q.status == QuestStatus.IN_PROGRESS ? q.Name : Translations.GetString(1988)).OrderBy(n => n), names.OrderBy(n => n));
 		bool update;
 		int minutes = QuestManager.Instance.TimeToNewDailies(out update);
 		Assert.Contains(string.Format("{0}h {1}min", minutes / 60, minutes % 60), UnityEngine.Object.FindObjectsOfType<SpriteText>().First(t => t.name == "minutesToNewDailies").Text);

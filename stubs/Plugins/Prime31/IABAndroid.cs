@@ -13,14 +13,14 @@ public static class IABAndroid
 		List<GoogleSkuInfo> found = new List<GoogleSkuInfo>();
 		foreach (string sku in skus)
 			found.Add(new GoogleSkuInfo { productId = sku, price = "-" });
-		GoogleIABManager.InventoryQueried(new List<GooglePurchase>(), found);
+		PluginDispatcher.Later(() => GoogleIABManager.InventoryQueried(new List<GooglePurchase>(), found));
 	}
 
 	public static void purchaseProduct(string sku)
 	{
 		bool paid = payNext;
 		payNext = false;
-		IABAndroidEventListener.EndPurchase(paid ? null : "Purchase not paid");
+		PluginDispatcher.Later(() => IABAndroidEventListener.EndPurchase(paid ? null : "Purchase not paid"));
 	}
 
 	/// <summary>
