@@ -54,7 +54,7 @@ namespace Host
 			{ "DeckManagement", new[] { new Root(typeof(DeckEditor)) } },
 			{ "ShopScreen", new[] { new Root(typeof(Shop)), new Root(typeof(ShopScrollList)) } },
 			{ "FriendMatch", new Root[0] },
-			{ "Tutorial", new Root[0] },
+			{ "Tutorial", new[] { new Root(typeof(TutorialScreen)) } },
 			{ "MainGame", new[] {
 				// The game-over screen hears the end of a match before the controller shows it.
 				new Root("GameOverScreen", null, typeof(IfGameOverScreen)),
@@ -65,7 +65,7 @@ namespace Host
 				new Root(typeof(CreatureInspector)),
 				new Root(typeof(ZoomedCardView)),
 				new Root("MenuHandler", null, typeof(MenuHandler)),
-				new Root("MainGameNotifier", "MainGameNotifier", typeof(MessageBar)),
+				new Root("MainGameNotifier", "MainGameNotifier", typeof(MessageBar), typeof(PackedSprite)),
 				new Root("MainGameBarNotifier", "MainGameBarNotifier", typeof(MessageBar)) } },
 		};
 

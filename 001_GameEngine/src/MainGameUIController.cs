@@ -1289,7 +1289,7 @@ public class MainGameUIController : MonoBehaviour
 			if (Game.Instance.Type == Game.GameType.TUTORIAL)
 			{
 				dontUpdate = true;
-				if (TutorialManager.Instance.CurrentTutorial != TutorialManager.TutorialProgress.AI_STARTER)
+				if (TutorialManager.Instance.IsOneOfTheFirstThreeTutorials)
 				{
 					TutorialOpponent.Instance.BeginTurn();
 					StartCoroutine(TutorialPoller());
