@@ -143,6 +143,7 @@ public class FriendsOverlay : MonoBehaviour
 			item.NewMessages = UnreadFrom(item.playerId);
 			if (friends[i].online && friends[i].status == FriendRequestStatus.Accepted)
 				online++;
+			Debug.Log("Friend: " + friends[i].username + " " + friends[i].status + (friends[i].online ? " online" : " offline"));
 		}
 		helper.OnlineCountText.Text = online + "/" + friends.Count;
 		UpdateNotifications();
@@ -244,6 +245,7 @@ public class FriendsOverlay : MonoBehaviour
 			AddChatItem(message);
 			return;
 		}
+		Debug.Log("New message from " + GetPlayerName(message.senderId));
 		unreadMessages[message.senderId] = UnreadFrom(message.senderId) + 1;
 		UpdateNotifications();
 	}
@@ -253,6 +255,7 @@ public class FriendsOverlay : MonoBehaviour
 		GameObject itemGO = (GameObject)Instantiate(helper._chatListItem);
 		helper._chatScrollList.AddItem(itemGO);
 		itemGO.GetComponent<ChatListItem>().Init(GetPlayerName(message.senderId), message);
+		Debug.Log("Chat: " + GetPlayerName(message.senderId) + ": " + message.message);
 	}
 
 	public string GetPlayerName(int userId)
@@ -279,6 +282,7 @@ public class FriendsOverlay : MonoBehaviour
 
 	private void ChallengeReceived(FriendMatchData match)
 	{
+		Debug.Log("Challenge from " + GetPlayerName(match.senderId));
 		ChallengePopup.Visible = true;
 		helper.ChallengePopup.gameObject.SetActive(true);
 		helper.ChallengePopup.Show(match);

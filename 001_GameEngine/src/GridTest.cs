@@ -83,6 +83,9 @@ public class GridTest : MonoBehaviour
             {
                 // No longer send "JoinPlayer" -- You are automatically joined into the game from initPlayer. Just sent the InitPlayer message.
                 MessageCreator._InitPlayer(InitRemoteGame);
+                // With no opponent in time, a quick challenge is played against the AI.
+                if (GameConstants.USE_AI_IN_MULTIPLAYER && SaveManager.UseOnlineAI && Game.Instance.Type == Game.GameType.REMOTE)
+                    Invoke("StartAIMatch", GameConstants.AI_MATCH_WAIT_TIME);
             }
         }
     }
@@ -263,8 +266,31 @@ public class GridTest : MonoBehaviour
 	/// playerData[0] describes the local player and playerData[1] the opponent. On error nothing is
 	/// set up and only the message is logged.
 	/// </summary>
+	/// <summary>
+	/// No opponent came: the server hears of it, and the play menu starts its online AI game.
+	/// </summary>
+	private void StartAIMatch()
+	{
+		MessageCreator._StartedAIMatch((error, opponent) =>
+		{
+			if (error != null)
+				return;
+			Action<State> playAI = null;
+			playAI = state =>
+			{
+				if (state.state != STATES.PlayMenu)
+					return;
+				StateMachine.StateChanged -= playAI;
+				StateMachine.Trigger(SM_EVENTS.OnlineAIGame);
+			};
+			StateMachine.StateChanged += playAI;
+			StateMachine.ChangeState(STATES.PlayMenu);
+		});
+	}
+
 	private void InitRemoteGame(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerID, int gridType, int randomSeed, string boardLayout)
 	{
+		CancelInvoke("StartAIMatch");
 		if ( error == null )
 		{
 			Debug.Log ("Received player init message. Starting as player: " + playerID);
@@ -275,6 +301,7 @@ public class GridTest : MonoBehaviour
 			game.SetPlayerForID(p1, playerID);
             game.LocalPlayerID = playerID;
             p1.SetHeroCardWithClass(playerInitData.heroClass);
+            p1.InitDeckWithoutShuffle(MessageReplyHandler.PlayerDeck.Select(c => new Deck.CardInfo(c)).ToList());
 
             // Opponent
 			InitPlayerData opponentInitData = playerData[1];
@@ -282,6 +309,7 @@ public class GridTest : MonoBehaviour
 			RemotePlayer p2 = new RemotePlayer(p2id, game, playController, opponentInitData.deckSize);
 			game.SetPlayerForID(p2, p2id);
             p2.SetHeroCardWithClass(opponentInitData.heroClass);
+            p2.InitDeckWithoutShuffle(MessageReplyHandler.OpponentDeck.Select(c => new Deck.CardInfo(c)).ToList());
                
             game.RandomSeed = randomSeed;
             // Set before the intro view is shown so the game-over screen has the opponent's level.
@@ -843,7 +871,8 @@ public class GridTest : MonoBehaviour
         p1.InitDeck(cardInfos);
 
 
-		// Only scenario games give the AI a hero and deck here.
+		// Scenario games give the AI the scenario's hero and deck; the online AI takes one of the
+		// built-in decks.
 		if (!onlineAI)
 		{
             EnemyScenario chosenEnemy = SinglePlayerGame.Instance.chosenEnemy;
@@ -854,6 +883,12 @@ public class GridTest : MonoBehaviour
             MainSupport.opponentLevel = chosenEnemy.level;
 			p2.SetHeroCardWithClass ( aiHeroClass );
 			p2.InitDeck(aiCardInfos);
+		}
+		else
+		{
+			int aiHeroClass;
+			p2.InitDeck(CardManager.GetDeck(UnityEngine.Random.Range(1, 5), out aiHeroClass));
+			p2.SetHeroCardWithClass(aiHeroClass);
 		}
 
 		offline.SetPlayerForID(p1, p1ID);

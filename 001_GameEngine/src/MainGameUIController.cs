@@ -271,6 +271,8 @@ public class MainGameUIController : MonoBehaviour
 		game.GameOver(opponent, Game.VictoryType.Lost_Connection);
 	}
 	
+	private int secondsWaited;
+
 	private IEnumerator TimeoutTimerElapsed()
 	{
 		while (true) 
@@ -285,6 +287,10 @@ public class MainGameUIController : MonoBehaviour
 			{
 				this.localTurnStartTime = DateTime.Now;
 				this.previousActionTime = DateTime.Now;
+				// While the opponent plays, the server hears every ten seconds that this side is
+				// still there.
+				if (!Game.Instance.IsGameOver && ++secondsWaited % 10 == 0)
+					MessageCreator._StillAlive();
 				continue;
 			}
 			

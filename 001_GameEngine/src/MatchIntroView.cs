@@ -14,6 +14,13 @@ public class MatchIntroView : MonoBehaviour
 	public void BringIn(int heroClass, string name, int figure, int opponentHeroClass, string opponentName, int opponentFigure, bool singlePlayer)
 	{
 		text = name + " (" + figure + ") - " + opponentName + " (" + opponentFigure + ")";
-		Debug.Log("Match: " + text + "\n" + GarbeRio.GameEngine.Game.Instance.Grid);
+		Debug.Log("Match: " + text);
+		// A match against another player brings in the sides before its board is made.
+		Invoke("PrintBoard", 0f);
+	}
+
+	private void PrintBoard()
+	{
+		Debug.Log(GarbeRio.GameEngine.Game.Instance.Grid.ToString());
 	}
 }

@@ -344,6 +344,7 @@ public static class MessageCreator
 		Send<InitPlayerReply>(message, reply =>
 		{
 			MessageReplyHandler.PlayerDeck = reply.deck;
+			MessageReplyHandler.OpponentDeck = reply.opponentDeck;
 			callback(reply.error, reply.playerData, (Player.PLAYER_ID)reply.playerID, reply.gridType, reply.randomSeed, reply.boardLayout);
 		});
 	}

@@ -18,9 +18,11 @@ public static class MessageReplyHandler
 	public static event Action<int> ChallengeCancelledEvent;
 
 	/// <summary>
-	/// The order of the local player's deck in an online match, as the server dealt it.
+	/// The order of the local player's and the opponent's decks in an online match, as the
+	/// server dealt them.
 	/// </summary>
 	public static int[] PlayerDeck;
+	public static int[] OpponentDeck;
 
 	public static void Handle(object message)
 	{

@@ -111,7 +111,8 @@ namespace GameServer
 					playerID = side == 0 ? (int)Player.PLAYER_ID.P1 : (int)Player.PLAYER_ID.P2,
 					randomSeed = seed,
 					boardLayout = layout,
-					deck = ShuffledDeck(me.deck, new System.Random(seed + side))
+					deck = ShuffledDeck(me.deck, new System.Random(seed + side)),
+					opponentDeck = ShuffledDeck(other.deck, new System.Random(seed + 1 - side))
 				});
 			}
 		}

@@ -1,6 +1,7 @@
 // Unity stand-in: a game object with its components and children. Objects that stand for scene
-// or prefab content nobody wrote ("blank" objects) make what is asked of them: GetComponent adds
-// the component, and Transform.Find adds the child.
+// or prefab content nobody wrote ("blank" objects) make what is asked of them: GetComponent (and
+// GetComponentsInChildren, when none is there) adds the component, and Transform.Find adds the
+// child.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -174,6 +175,8 @@ namespace UnityEngine
 				if (component is T)
 					found.Add((T)(object)component);
 			}
+			if (found.Count == 0 && blank && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract)
+				found.Add((T)(object)AddComponent(typeof(T)));
 			return found.ToArray();
 		}
 

@@ -46,7 +46,7 @@ public class TutorialTests
 		return said;
 	}
 
-	private static bool Deploy(Game game)
+	public static bool Deploy(Game game)
 	{
 		foreach (IfMainGameCard card in UnityEngine.Object.FindObjectsOfType<IfMainGameCard>().Where(c => !(c is IfMiniCard) && c.Card is Creature && c.Card.Owner == game.LocalPlayerID))
 		{

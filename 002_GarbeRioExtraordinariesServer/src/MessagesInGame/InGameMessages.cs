@@ -53,6 +53,7 @@ namespace MessagesInGame {
         public int randomSeed;
         public string boardLayout;
         public int[] deck;
+        public int[] opponentDeck;
 
         public InitPlayerReply() { }
     }
