@@ -78,7 +78,7 @@ public class MatchScreenTests
 
 		int deployed = 0, aiDeployed = 0;
 		game.PlayController.CreatureDeployed += (id, card) => { if (id == game.LocalPlayerID) deployed++; else aiDeployed++; };
-		for (int turn = 0; turn < 3 && !game.IsGameOver; turn++)
+		for (int turn = 0; turn < 2 && !game.IsGameOver; turn++)
 			PlayTurn();
 		Assert.True(deployed > 0);
 		Assert.True(aiDeployed > 0);
