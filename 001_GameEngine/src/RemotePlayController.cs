@@ -25,6 +25,7 @@ public class RemotePlayController : PlayController
 	public RemotePlayController(Game game) : base(game)
 	{
 		MessageReplyHandler.OpponentMoveEvent += OpponentMove;
+		MessageReplyHandler.OpponentLeftEvent += OpponentLeft;
 	}
 
 	public override bool DeployCreature(Player.PLAYER_ID playerID, Creature critter, Node toNode)
@@ -101,11 +102,8 @@ public class RemotePlayController : PlayController
 	/// </summary>
 	private void OpponentMove(PlayerMoveMessage move)
 	{
-		if (PlayController.Instance != this)
-		{
-			MessageReplyHandler.OpponentMoveEvent -= OpponentMove;
+		if (Released())
 			return;
-		}
 		Player.PLAYER_ID playerID = (Player.PLAYER_ID)move.playerId;
 		Card card = FindCard(playerID, move.cardId);
 		Node node = move.x >= 0 ? game.Grid.GetNode(move.x, move.y) : null;
@@ -142,6 +140,27 @@ public class RemotePlayController : PlayController
 		}
 		if (Checksum() != move.checksum)
 			MessageReplyHandler.Handle(new DesyncronizedNotification());
+	}
+
+	/// <summary>
+	/// An opponent who leaves the match gives it up.
+	/// </summary>
+	private void OpponentLeft()
+	{
+		if (!Released() && !game.IsGameOver)
+			base.Forfeit(Game.OpponentOfPlayerID(game.LocalPlayerID));
+	}
+
+	/// <summary>
+	/// A controller of a match that is over hears the server no more.
+	/// </summary>
+	private bool Released()
+	{
+		if (PlayController.Instance == this)
+			return false;
+		MessageReplyHandler.OpponentMoveEvent -= OpponentMove;
+		MessageReplyHandler.OpponentLeftEvent -= OpponentLeft;
+		return true;
 	}
 
 	private Card FindCard(Player.PLAYER_ID playerID, int cardID)

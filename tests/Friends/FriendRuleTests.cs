@@ -99,4 +99,19 @@ public class FriendRuleTests : IDisposable
 			Assert.True(game.IsGameOver);
 		}
 	}
+
+	[Fact]
+	public void AnOpponentWhoLeavesTheMatchGivesItUp()
+	{
+		FriendsTests.QuickChallenge("kay");
+		WireClient lee = new WireClient(server.Port, "lee");
+		lee.Ask<InitPlayerReply>(new InitPlayerMessage { deckId = 0 });
+		Host.GameHost.Run(2f);
+		GarbeRio.GameEngine.Game game = GarbeRio.GameEngine.Game.Instance;
+		Assert.Equal(1, game.TurnNumber);
+		lee.Dispose();
+		Host.GameHost.Run(3f);
+		Assert.True(game.IsGameOver);
+		Assert.StartsWith("NICELY PLAYED... YOU WIN! - OPPONENT FORFEITED", UnityEngine.Object.FindObjectOfType<ResultScreen>().text);
+	}
 }
