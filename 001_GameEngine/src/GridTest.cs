@@ -263,10 +263,6 @@ public class GridTest : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// playerData[0] describes the local player and playerData[1] the opponent. On error nothing is
-	/// set up and only the message is logged.
-	/// </summary>
-	/// <summary>
 	/// No opponent came: the server hears of it, and the play menu starts its online AI game.
 	/// </summary>
 	private void StartAIMatch()
@@ -288,6 +284,10 @@ public class GridTest : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// playerData[0] describes the local player and playerData[1] the opponent. On error nothing is
+	/// set up and only the message is logged.
+	/// </summary>
 	private void InitRemoteGame(string error, InitPlayerData[] playerData, Player.PLAYER_ID playerID, int gridType, int randomSeed, string boardLayout)
 	{
 		CancelInvoke("StartAIMatch");

@@ -130,7 +130,7 @@ public class RemotePlayController : PlayController
 					ActivateAbilityWithTargetNode(playerID, card, node);
 					break;
 				case MOVE.ABILITY_ON_CREATURE:
-					ActivateAbilityWithTargetCreature(playerID, card, FindCard(Game.OpponentOfPlayerID(playerID), move.targetCardId) as Creature);
+					ActivateAbilityWithTargetCreature(playerID, card, game.Grid.GetCardWithID(move.targetCardId) as Creature);
 					break;
 			}
 		}

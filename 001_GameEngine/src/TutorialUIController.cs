@@ -164,8 +164,6 @@ public class TutorialUIController : MonoBehaviour
 	private void TurnChanged(Player.PLAYER_ID playerID)
 	{
 		TurnPart = 0;
-		if (current != null && current.wait == WAIT.END_TURN && HideTutorialParticlesEvent != null)
-			HideTutorialParticlesEvent(TutorialParticles.PARTICLE.END_TURN);
 		Show(null);
 		if (playerID == game.LocalPlayerID && !game.IsGameOver)
 			SetTutorialUI();
