@@ -86,12 +86,12 @@ public class MainMenu : State {
 		{
 			return;
 		}
-		ConnectionManager.ResetSession();
-		XPManager.CleanXPManager();
-		// A player with a saved password goes back to login. Without one, the player is sent to
-		// register so the account is not lost.
+		// A player with a saved password is logged out and goes back to login. Without one, the
+		// player stays logged in and is sent to register so the account is not lost.
 		if (SaveManager.GetPasswordSet())
 		{
+			ConnectionManager.ResetSession();
+			XPManager.CleanXPManager();
 			SaveManager.LoggedOut = true;
 			StateMachine.ChangeState(STATES.LoginScreen);
 			FriendsOverlay.DeleteFriendOverlay();

@@ -66,6 +66,7 @@ public static class MainSupport
 		friendMatches = friends;
 		InfluenceSpent = influenceSpent;
 		XPManager.Instance.Experience = userInfo.SPexperience;
+		SaveManager.SetPasswordSet(userInfo.isPasswordSetByUser);
 	}
 
 	/// <summary>

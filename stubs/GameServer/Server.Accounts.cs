@@ -110,12 +110,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The register form: the player chooses a name, e-mail address and password, for the
-		/// account in use or, logged out, for a new account.
+		/// The register form: the player chooses a name, e-mail address and password for the
+		/// account in use.
 		/// </summary>
 		private ReplyMessage Handle(Connection connection, SetPasswordMessage message)
 		{
-			Account account = connection.account ?? new Account { id = accounts.Count + 1, passwordSetByUser = true };
+			Account account = connection.account;
 			string error = UserNameError(message.account ?? string.Empty, account)
 				?? (string.IsNullOrEmpty(message.email) ? null : EmailError(message.email, account));
 			if (error == null && string.IsNullOrEmpty(message.password))
@@ -131,8 +131,6 @@ namespace GameServer
 			if (message.facebookId != null)
 				account.facebookId = message.facebookId;
 			account.passwordSetByUser = true;
-			if (!accounts.Contains(account))
-				accounts.Add(account);
 			return new ReplyMessage();
 		}
 

@@ -46,7 +46,7 @@ namespace GameServer
 		private static readonly HashSet<Type> withoutSession = new HashSet<Type>
 		{
 			typeof(Messages.LogInMessage), typeof(Messages.LogInFacebookMessage),
-			typeof(Messages.RegisterMessage), typeof(Messages.RegisterFacebookMessage), typeof(Messages.SetPasswordMessage)
+			typeof(Messages.RegisterMessage), typeof(Messages.RegisterFacebookMessage)
 		};
 
 		private readonly object state = new object();

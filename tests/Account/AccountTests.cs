@@ -13,7 +13,7 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
-	public void ANewPlayerRegistersRenamesLogsOutAndLogsInAgain()
+	public void ANewPlayerRenamesRegistersTheAccountInUseLogsOutAndLogsInAgain()
 	{
 		AccountHelper.ToLoginScreen();
 		AccountHelper.LogIn("bob", "secret1", true);
@@ -27,9 +27,12 @@ public class AccountTests : IDisposable
 		HostHelper.Do("send TextFieldUserName Type bobby");
 		HostHelper.Do("send AccountMenu SaveUserName");
 		HostHelper.Expect(STATES.MainMenu, "Back");
+		int userId = MainSupport.UserId;
+		int influence = ShopTests.Influence();
 		HostHelper.Do("Back");
+		// Without a password set here the player stays logged in and registers the account.
 		HostHelper.Expect(STATES.RegisterScreen, "send SimplePopup Yes");
-		Assert.False(MainSupport.IsLoggedIn());
+		Assert.Equal("bobby", GameObject.Find("_textFieldAccountName").GetComponent<UITextField>().Text);
 
 		HostHelper.Do("send _textFieldAccountName Type carol");
 		HostHelper.Do("send _textFieldPassword Type pw123");
@@ -37,13 +40,24 @@ public class AccountTests : IDisposable
 		HostHelper.Do("send LoginHandler Register", 3f);
 		Assert.Equal(STATES.MainMenu, StateMachine.currentState);
 		Assert.True(SaveManager.GetPasswordSet());
+		Assert.Equal(userId, MainSupport.UserId);
+		Assert.Equal("carol", MainSupport.PlayerNick);
+		Assert.Equal(influence, ShopTests.Influence());
 
 		// The main menu first reminds the player to add an e-mail address.
 		HostHelper.Do("send SimplePopup Yes");
 		HostHelper.Do("Back");
 		HostHelper.Expect(STATES.LoginScreen, "send SimplePopup Yes");
-		AccountHelper.LogIn("bobby", "secret1", false);
-		Assert.Equal("bobby", MainSupport.PlayerNick);
+		Assert.False(MainSupport.IsLoggedIn());
+
+		// On another install: the old password is refused, and the new one is known as set.
+		AccountHelper.ToLoginScreen();
+		AccountHelper.LogIn("carol", "secret1", false);
+		Assert.False(MainSupport.IsLoggedIn());
+		Host.GameHost.Run(3f);
+		AccountHelper.LogIn("carol", "pw123", false);
+		Assert.Equal(userId, MainSupport.UserId);
+		Assert.True(SaveManager.GetPasswordSet());
 		Assert.Empty(Engine.Exceptions);
 	}
 }
