@@ -57,8 +57,6 @@ public class PlayMenuState : State
 	{
 		StateMachine.ChangeState(STATES.ShopScreen);
 		ShopScreen shopScreen = StateMachine.currentStateObject as ShopScreen;
-		// The cast returns null if ChangeState did not make a ShopScreen current, and this line
-		// would then throw.
 		shopScreen.InitWithSubstate = Shop.SUB_STATE.INFLUENCE;
 	}
 

@@ -72,8 +72,8 @@ public class StateMachine : MonoBehaviour
 
 		if (currentStateObject != null)
 			currentStateObject.Trigger(SM_EVENTS.OnExit);
-		// The loading screen stands between two states and is never the one Back returns to.
-		if (currentState != STATES.LoadingScreen)
+		// A state still waiting for its level was never entered, so Back never returns to it.
+		if (waitingState == null)
 		{
 			previousState = currentState;
 			previousStateObject = currentStateObject;
@@ -83,9 +83,12 @@ public class StateMachine : MonoBehaviour
 		{
 			waitingState = next;
 			levelToLoadAsynchronously = newState;
-			SetCurrent(STATES.LoadingScreen, States.CreateState(STATES.LoadingScreen));
+			// The new state is current at once and enters once the loading screen has loaded its
+			// level.
+			currentState = newState;
+			currentStateObject = next;
 			Application.LoadLevel(STATES.LoadingScreen.ToString());
-			currentStateObject.Trigger(SM_EVENTS.OnEnter);
+			States.CreateState(STATES.LoadingScreen).Trigger(SM_EVENTS.OnEnter);
 		}
 		else
 		{

@@ -79,6 +79,7 @@ public class ShopTests : IDisposable
 		Press(i => i.Card != null && i.Card.CardClass == 11);
 		int copies = Owned(11);
 		HostHelper.Do("send Shop CardShopSellCard");
+		Assert.Equal("Sell this card for 5 influence?", UnityEngine.Object.FindObjectOfType<SimplePopup>().Message.Text);
 		HostHelper.Do("send SimplePopup Yes", 1f);
 		Assert.Equal(copies - 1, Owned(11));
 		Assert.Equal(1650 + 5, Influence());
@@ -144,7 +145,12 @@ public class ShopRuleTests : IDisposable
 		GameServer.Account account = ShopTests.AccountOf(server, "pia");
 		account.influence = 50;
 		HostHelper.Expect(STATES.MainMenu, "TutorialExit");
-		HostHelper.Expect(STATES.ShopScreen, "ShopScreen", 1f);
+		// The play menu's influence button opens the shop on its influence page.
+		HostHelper.Expect(STATES.PlayMenu, "PlayMenuScreen");
+		HostHelper.Expect(STATES.ShopScreen, "ShopScreenInfluence", 1f);
+		Assert.Equal(Shop.SUB_STATE.INFLUENCE, Shop.Instance.SubState);
+		Assert.Contains(Shop.Instance.GetScrollList().ItemsInUse, i => i.Data is InfluenceProduct);
+		HostHelper.Do("Back");
 		ShopTests.Press(i => Shop.SUB_STATE.BOOSTER.Equals(i.Data));
 		ShopTests.Press(i => i.Data is BoosterProduct, "ButtonBuyBooster");
 		Assert.Equal(Translations.GetString(FieldTranslations.InsufficientInfluence), UnityEngine.Object.FindObjectOfType<SimplePopup>().Message.Text);
