@@ -101,7 +101,10 @@ public class DailyQuestContainer : MonoBehaviour
 				needNewDailies = false; 
 			}
 			
-			minutesToNewDailies.Text = Translations.GetString(2079, timeInMinutes / 60, timeInMinutes % 60);
+			string timeText = Translations.GetString(2079, timeInMinutes / 60, timeInMinutes % 60);
+			if(timeText != minutesToNewDailies.Text)
+				Debug.Log(timeText);
+			minutesToNewDailies.Text = timeText;
 			yield return new WaitForSeconds(needsUpdate ? 1.0f : 10.0f);
 		}
 	}

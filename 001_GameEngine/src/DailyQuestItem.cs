@@ -46,5 +46,7 @@ public class DailyQuestItem : MonoBehaviour
 			_cardRewardIcon.gameObject.SetActive(false);
 			_influence.gameObject.SetActive(false);
 		}
+		string reward = quest.questReward.type == GarbeRio.Extraordinaries.Server.QuestRewardType.INFLUENCE ? quest.questReward.count + " influence" : "a card";
+		Debug.Log("Daily quest: " + _questNameText.Text + (inProgress ? ", " + _progressionText.Text + ", reward " + reward : string.Empty));
 	}
 }

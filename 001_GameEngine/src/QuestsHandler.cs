@@ -985,8 +985,8 @@ public class QuestsHandler : MonoBehaviour
 			Creature creature = (Creature)Array.Find(data, x => x is Creature);
 			foreach(Node node in Game.Instance.Grid.GetAllNodes())
 			{
-				//has alive unit => exit function, do not consider. empty node if node.Card == null
-				if(node.Card != null && node.Card.Owner == Game.Instance.LocalPlayerID)
+				//has alive unit besides the one just deployed => exit function, do not consider. empty node if node.Card == null
+				if(node.Card != null && node.Card.Owner == Game.Instance.LocalPlayerID && node.Card != creature)
 				{
 					variables.firstTime = false;
 					return 0;

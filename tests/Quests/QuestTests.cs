@@ -16,24 +16,48 @@ public class QuestTests : IDisposable
 		server.Stop();
 	}
 
+	private static void Tap(IfMainGameCard card, Node node)
+	{
+		int x, y;
+		Game.Instance.Grid.GetIndexFromReference(node, out x, out y);
+		HostHelper.Do("send " + card.gameObject.name + " Press", 0.1f);
+		HostHelper.Do("send Node" + x + "," + y + " Press", 1f);
+	}
+
 	[Fact]
-	public void AMatchMovesTheQuestsTheScreenShowsThemAndACompletedOneIsPaid()
+	public void OnlyADeployMadeMovesTheQuestTheCompletedQuestIsPaidAndTheScreenShowsTheDailies()
 	{
 		AccountHelper.ToLoginScreen();
 		AccountHelper.LogIn("kim", "secret1", true);
 		HostHelper.Expect(STATES.MainMenu, "TutorialExit");
 		MatchScreenTests.FromMainMenuToMatch(0);
-		for (int turn = 0; turn < 3; turn++)
-			MatchScreenTests.PlayTurn();
-		Host.GameHost.Run(1f);
+		Game game = Game.Instance;
 		QuestManager.Quest deploy = QuestManager.Instance.Quests.Find(q => q.id == 1);
+		// Two units were deployed on deployment nodes before, and the player now holds such a
+		// node; a unit the player cannot pay for is refused there.
+		deploy.questParts[0].currentCount = 2;
+		Node deployNode = game.Grid.GetAllNodesWithCondition(n => n.GetPersistentStats().type == NodeStats.NODE_TYPE.DEPLOY)[0];
+		deployNode.GetPersistentStats().controlledBy = (Node.NodeOwner)game.LocalPlayerID;
+		deployNode.NeedsUpdate = true;
+		game.LocalPlayer.PlayerStats.resources = 0;
+		IfMainGameCard card = UnityEngine.Object.FindObjectsOfType<IfMainGameCard>().First(c => !(c is IfMiniCard) && c.Card is Creature && c.Card.Owner == game.LocalPlayerID);
+		int influence = ShopTests.Influence();
+
+		Tap(card, deployNode);
+		Assert.Null(((Creature)card.Card).HostNode);
+		Assert.Equal(2, deploy.questParts[0].currentCount);
+		Assert.Equal(QuestStatus.IN_PROGRESS, deploy.status);
+
+		game.LocalPlayer.PlayerStats.resources = 50;
+		Tap(card, deployNode);
+		Assert.Same(deployNode, ((Creature)card.Card).HostNode);
 		Assert.Equal(QuestStatus.CLAIMED, deploy.status);
-		Assert.Equal(QuestStatus.IN_PROGRESS, QuestManager.Instance.Quests.Find(q => q.id == 2).status);
-		int paidDailies = QuestManager.Instance.GetDailies().FindAll(q => q.status == QuestStatus.CLAIMED).Sum(q => q.questReward.type == QuestRewardType.INFLUENCE ? q.questReward.count : 0);
-		Assert.Equal(500 + 50 + paidDailies, ServerHelper.Reply<int>(done => MessageCreator._GetInfluence((error, amount) => done(amount))));
+		Assert.Equal(influence + 50, ShopTests.Influence());
 
 		HostHelper.Do("send MainGameUIController Forfeit");
 		HostHelper.Do("send SimplePopup Yes", 3f);
+		// A match given up is not reported as won.
+		Assert.Equal(0, ShopTests.AccountOf(server, "kim").wins);
 		HostHelper.Expect(STATES.PlayMenu, "GameOver");
 		HostHelper.Expect(STATES.QuestsMenu, "QuestsMenu");
 		Host.GameHost.Run(1f);

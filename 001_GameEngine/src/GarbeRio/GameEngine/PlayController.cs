@@ -112,14 +112,14 @@ namespace GarbeRio.GameEngine
                 // Move
                 if (critter.HostNode != null)
                 {
-                    // The quest trigger fires before the move is checked, so it fires even when
-                    // MoveCreature refuses.
+                    // The quest trigger fires only for a move that was made.
+                    if (!MoveCreature(playerID, critter, toNode))
+                        return false;
                     QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_MOVED,
                                                     new object[]{ playerID,
                                                                     card,
                                                                     toNode });
-
-                    return MoveCreature(playerID, critter, toNode);
+                    return true;
                 }
                 // Deploy
                 else
@@ -127,11 +127,13 @@ namespace GarbeRio.GameEngine
                     // deployed is set to true before the attempt, so it is true even when
                     // DeployCreature returns false.
                     deployed = true;
+                    if (!DeployCreature(playerID, critter, toNode))
+                        return false;
                     QuestManager.Instance.Trigger(QuestManager.Triggers.CREATURE_DEPLOYED,
                                                     new object[]{ playerID,
                                                                     card,
                                                                     toNode });
-                    return DeployCreature(playerID, critter, toNode);
+                    return true;
                 }
             }
             // If it is a spell
