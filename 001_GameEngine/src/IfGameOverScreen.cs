@@ -216,7 +216,8 @@ public class IfGameOverScreen : MonoBehaviour
 				                      false /*llplayersbi.PlayerScore from clientReportsAIResult*/ , 
 				                      XPGained, 
 				                      LeveledUp);// no score, but there is XP and LevelUP
-				MessageCreator._WonSinglePlayerGame();
+				if (localPlayerWon)
+					MessageCreator._WonSinglePlayerGame();
 			}
 		} 
 		else if (Game.Instance.Type == Game.GameType.TUTORIAL) 

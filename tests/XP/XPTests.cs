@@ -38,6 +38,12 @@ public class XPTests : IDisposable
 
 		HostHelper.Expect(STATES.PlayMenu, "GameOver");
 		HostHelper.Expect(STATES.MainMenu, "Back");
+		// The screens after a match take presses again.
+		HostHelper.Expect(STATES.ShopScreen, "ShopScreen", 1f);
+		ShopTests.Press(i => Shop.SUB_STATE.HERO_SHOP.Equals(i.Data));
+		Assert.Equal(Shop.SUB_STATE.HERO_SHOP, Shop.Instance.SubState);
+		HostHelper.Do("Back");
+		HostHelper.Expect(STATES.MainMenu, "Back");
 		int second = WinSinglePlayerMatch();
 		Assert.Equal(first + second, XPManager.Instance.Experience);
 		Assert.Equal(2, XPManager.Instance.currentLevel);
@@ -55,6 +61,7 @@ public class XPTests : IDisposable
 		Assert.Equal(owned + 2, OwnedCards());
 
 		Assert.Equal(before - 100 - 20, ServerHelper.Reply<int>(done => MessageCreator._GetInfluence((error, amount) => done(amount))));
+		Assert.Equal(2, ShopTests.AccountOf(server, "ivy").wins);
 	}
 
 	private static int OwnedCards()

@@ -1,5 +1,6 @@
 // EZGUI stand-in: the manager of the controls: whether input is locked, which control has the
-// focus and which panel was brought in last.
+// focus and which panel was brought in last. It belongs to the scene, so each level starts with
+// input unlocked.
 using UnityEngine;
 
 public class UIManager : MonoBehaviour
@@ -15,9 +16,7 @@ public class UIManager : MonoBehaviour
 		{
 			if (!instance_)
 			{
-				GameObject go = new GameObject("UIManager");
-				DontDestroyOnLoad(go);
-				instance_ = go.AddComponent<UIManager>();
+				instance_ = new GameObject("UIManager").AddComponent<UIManager>();
 			}
 			return instance_;
 		}
