@@ -66,4 +66,20 @@ public class AIOpponentTests
 		Assert.Equal(Game.VictoryType.Conquer, victory);
 		Assert.Same(unit, game.Grid.GetNode(2, 4).Card);
 	}
+
+	[Fact]
+	public void AUnitThatCannotConquerOnTheEnemyStrongholdDoesNotStopTheAI()
+	{
+		Creature unit = AITurnWithOneUnit(2, 1, 15);
+		Game game = Game.Instance;
+		Creature warden = (Creature)CardManager.GetCopyOfCard(game, 14, 31001, P2);
+		game.PlayController.DeployCreature(warden, game.Grid.GetNode(2, 3), P2, Customization.DEPLOYABLE_REASON.DEPLOYMENT_POINT);
+		Assert.True(game.PlayController.MoveCreature(P2, warden, game.Grid.GetNode(2, 4)));
+		Assert.False(game.IsGameOver);
+		Node start = unit.HostNode;
+
+		for (int i = 0; i < 30 && !AIOpponent.Instance.MakeMove(); i++) { }
+
+		Assert.NotSame(start, unit.HostNode);
+	}
 }

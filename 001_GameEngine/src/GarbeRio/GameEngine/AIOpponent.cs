@@ -161,6 +161,13 @@ namespace GarbeRio.GameEngine
 				if (copy.IsGameOver)
 					return HasWon(copy) ? int.MaxValue : int.MinValue;
 
+				// A unit on an enemy stronghold that it has not conquered wins nothing, so the
+				// rating leaves it out rather than count the game as won.
+				foreach (Player player in copy.Players)
+				{
+					if (player.Stronghold.Card != null && player.Stronghold.Card.Owner != player.PlayerID)
+						player.Stronghold.Card = null;
+				}
 				return copy.SumRatingForPlayer(playerID) - copy.SumRatingForPlayer(Game.OpponentOfPlayerID(playerID));
 			}
 		}
