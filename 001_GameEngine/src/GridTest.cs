@@ -1006,15 +1006,15 @@ public class GridTest : MonoBehaviour
 
 				}
 				break;
-		// Reads playerDeck, which is set only when a saved deck was found for a slot above 3.
+		// The hero of the deck the player plays, saved or built-in, decides the AI deck.
 		case TutorialScenario.TutorialScenarioType.AI_CUSTOM:
                     
 			// remove the warlord from the deck as he is used at the beginning of the tutorial.
-			if (playerDeck.heroId == 65 || playerDeck.heroId == 47 || playerDeck.heroId == 50 || playerDeck.heroId == 79 || playerDeck.heroId == 102 || playerDeck.heroId == 141 || playerDeck.heroId == 142 || playerDeck.heroId == 151 || playerDeck.heroId == 152) {         
+			if (p1.HeroCard.CardClass == 65 || p1.HeroCard.CardClass == 47 || p1.HeroCard.CardClass == 50 || p1.HeroCard.CardClass == 79 || p1.HeroCard.CardClass == 102 || p1.HeroCard.CardClass == 141 || p1.HeroCard.CardClass == 142 || p1.HeroCard.CardClass == 151 || p1.HeroCard.CardClass == 152) {         
 				aiCardInfos = SinglePlayerDecks.GetTutorialAIDeck(7);
 				TutorialManager.Instance.chosenEnemy.hero = CardManager.GetCopyOfCard(13) as Hero; 
 			} 
-			if (playerDeck.heroId == 13 || playerDeck.heroId == 62 || playerDeck.heroId == 2 || playerDeck.heroId == 92 || playerDeck.heroId == 101)  {
+			if (p1.HeroCard.CardClass == 13 || p1.HeroCard.CardClass == 62 || p1.HeroCard.CardClass == 2 || p1.HeroCard.CardClass == 92 || p1.HeroCard.CardClass == 101)  {
 				aiCardInfos = SinglePlayerDecks.GetTutorialAIDeck(6);
 				TutorialManager.Instance.chosenEnemy.hero = CardManager.GetCopyOfCard(79) as Hero; 
 			}

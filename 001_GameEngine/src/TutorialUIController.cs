@@ -163,9 +163,12 @@ public class TutorialUIController : MonoBehaviour
 
 	private void TurnChanged(Player.PLAYER_ID playerID)
 	{
+		// A game won or lost while the turn changes keeps its last step, which waits for the tap.
+		if (game.IsGameOver)
+			return;
 		TurnPart = 0;
 		Show(null);
-		if (playerID == game.LocalPlayerID && !game.IsGameOver)
+		if (playerID == game.LocalPlayerID)
 			SetTutorialUI();
 	}
 

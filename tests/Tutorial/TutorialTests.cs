@@ -111,6 +111,32 @@ public class TutorialTests
 		Assert.Contains(TutorialManager.TutorialProgress.RULES_1, SaveManager.GetTutorialsDone());
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TheFourthGameWonByDominationGoesOnWithATapAndTheFifthStartsWithABuiltInDeck()
+	{
+		HostHelper.NewInstall();
+		HostHelper.Boot();
+		HostHelper.Expect(STATES.Tutorial, "Default");
+		Game game = Play("AI_STARTER");
+		// The player's stronghold pays the last domination point as the player's next turn begins.
+		game.LocalPlayer.PlayerStats.domination = GameConstants.DOMINATION_POINTS_TO_WIN - 1;
+		MatchScreenTests.PlayTurn();
+		Assert.True(game.IsGameOver);
+		Assert.True(TutorialManager.playerWon);
+		Assert.Equal(Translations.GetString(4230), Said());
+		HostHelper.Do("send MainGameUIController NextTutorialTurnPart", 3f);
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+
+		game = Play("AI_CUSTOM");
+		Assert.IsType<AIOpponent>(game.OpposingPlayer);
+		Assert.Equal(TutorialManager.TutorialProgress.AI_CUSTOM, TutorialManager.Instance.CurrentTutorial);
+		PlayController.Instance.Forfeit(game.OpposingPlayer.PlayerID);
+		Host.GameHost.Run(3f);
+		HostHelper.Do("send MainGameUIController NextTutorialTurnPart", 3f);
+		Assert.Equal(STATES.Tutorial, StateMachine.currentState);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
 
 public class TutorialProgressRuleTests : IDisposable
