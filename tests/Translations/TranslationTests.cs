@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -43,6 +44,32 @@ public class TranslationTests
 			Translations.ChangeLanguage("de_DE");
 			Assert.Equal("Brücke", Translations.GetString(1691));
 			Assert.Equal("Morgana Le Fay", Translations.GetString(20062));
+		}
+		finally
+		{
+			Translations.ChangeLanguage("en_US");
+		}
+	}
+
+	[Fact]
+	public void EveryTextTheCodeFillsInHasAPlaceForEachValueInBothLanguages()
+	{
+		// The strings the code formats, with the number of values it passes them.
+		Dictionary<int, int> formatted = new Dictionary<int, int>
+		{
+			{ 1118, 1 }, { 1381, 1 }, { 1629, 1 }, { 1732, 1 }, { 2079, 2 }, { 3020, 1 }, { 4004, 1 },
+			{ 4005, 3 }, { 4013, 1 }, { 4014, 1 }, { 4024, 1 }, { 4034, 1 }, { 4045, 1 }
+		};
+		HostHelper.NewInstall();
+		try
+		{
+			foreach (string language in new[] { "en_US", "de_DE" })
+			{
+				Translations.ChangeLanguage(language);
+				foreach (KeyValuePair<int, int> text in formatted)
+					for (int value = 0; value < text.Value; value++)
+						Assert.Contains("{" + value + "}", Translations.GetString(text.Key));
+			}
 		}
 		finally
 		{
