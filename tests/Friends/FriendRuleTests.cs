@@ -58,6 +58,8 @@ public class FriendRuleTests : IDisposable
 			Assert.NotNull(hal.Ask<ReplyMessage>(new PlayerMoveMessage { moveType = 2 }).error);
 
 			int fayAsked = fay.Send(new InitPlayerMessage { deckId = 0 });
+			// A connection's messages are handled in order: once this is answered, fay waits first.
+			fay.Ask<ReplyMessage>(new GetFriendsMessage());
 			InitPlayerReply gusMatch = gus.Ask<InitPlayerReply>(new InitPlayerMessage { deckId = 0 });
 			InitPlayerReply fayMatch = fay.Answer<InitPlayerReply>(fayAsked);
 			Assert.Equal(1, fayMatch.playerID);
