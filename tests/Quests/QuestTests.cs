@@ -16,14 +16,6 @@ public class QuestTests : IDisposable
 		server.Stop();
 	}
 
-	private static void Tap(IfMainGameCard card, Node node)
-	{
-		int x, y;
-		Game.Instance.Grid.GetIndexFromReference(node, out x, out y);
-		HostHelper.Do("send " + card.gameObject.name + " Press", 0.1f);
-		HostHelper.Do("send Node" + x + "," + y + " Press", 1f);
-	}
-
 	[Fact]
 	public void OnlyADeployMadeMovesTheQuestTheCompletedQuestIsPaidAndTheScreenShowsTheDailies()
 	{
@@ -43,13 +35,13 @@ public class QuestTests : IDisposable
 		IfMainGameCard card = UnityEngine.Object.FindObjectsOfType<IfMainGameCard>().First(c => !(c is IfMiniCard) && c.Card is Creature && c.Card.Owner == game.LocalPlayerID);
 		int influence = ShopTests.Influence();
 
-		Tap(card, deployNode);
+		TutorialTests.Press(game, card.gameObject.name, deployNode);
 		Assert.Null(((Creature)card.Card).HostNode);
 		Assert.Equal(2, deploy.questParts[0].currentCount);
 		Assert.Equal(QuestStatus.IN_PROGRESS, deploy.status);
 
 		game.LocalPlayer.PlayerStats.resources = 50;
-		Tap(card, deployNode);
+		TutorialTests.Press(game, card.gameObject.name, deployNode);
 		Assert.Same(deployNode, ((Creature)card.Card).HostNode);
 		Assert.Equal(QuestStatus.CLAIMED, deploy.status);
 		Assert.Equal(influence + 50, ShopTests.Influence());

@@ -75,7 +75,7 @@ public class TutorialTests
 		return false;
 	}
 
-	private static bool Press(Game game, string card, Node node)
+	public static bool Press(Game game, string card, Node node)
 	{
 		int x, y;
 		game.Grid.GetIndexFromReference(node, out x, out y);
