@@ -174,7 +174,6 @@ public class AccountMenu : MonoBehaviour
             previousEmail = email;
 			
             DisableButton(saveButton);
-            EventReporter.ReportEvent("OPTIONS_CHANGED_EMAIL", true);
         }
         else
         {
@@ -301,6 +300,8 @@ public class AccountMenu : MonoBehaviour
 			previousName = Username;
 			MainSupport.playerNick = Username;
 			
+			if (previousEmail != Email)
+				EventReporter.ReportEvent("OPTIONS_CHANGED_EMAIL", true);
 			previousEmail = Email;
 			MainSupport.accountName = Email;
 			
@@ -429,6 +430,7 @@ public class AccountMenu : MonoBehaviour
         {
 			FacebookCombo.logout();
 			loader.SetFeedbackText(Translations.GetString(1757), false);
+			Destroy(loader.gameObject, 3.0f);
 			return;
 		}
 
@@ -462,6 +464,7 @@ public class AccountMenu : MonoBehaviour
 	/// </summary>
 	void SessionOpenedListener()
 	{
+		loader = LoaderIcon.Get();
 		Facebook.instance.graphRequest("me", Prime31.HTTPVerb.GET, FacebookGraphRequestCompletedEvent);
 	}
 	

@@ -76,7 +76,8 @@ public class BarFactionSymbol : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the game-start handler is removed here; the turn-change handler stays on Game.Instance.
+	/// Only the game-start handler is removed here; the turn-change handler is removed when the
+	/// emblem is destroyed.
 	/// </summary>
 	public void OnDisable() 
 	{
@@ -89,6 +90,12 @@ public class BarFactionSymbol : MonoBehaviour {
 			TutorialUIController.HideTutorialParticlesEvent -= HideTutorialParticlesHandler;
 			isTutorial = false;
 		}
+	}
+
+	public void OnDestroy()
+	{
+		if (Game.Instance != null)
+			Game.Instance.TurnChangedEvent -= HandleTurnChangedEvent;
 	}
 	
 	private void HandleGameStarting() {
@@ -123,11 +130,12 @@ public class BarFactionSymbol : MonoBehaviour {
 			sprite2.PlayAnim(0,sprite2Faction);
 
 			// Shifts the first emblem up by 0.5 and puts the second 1 below it, so the pair is
-			// centred on the old spot; the marker drops 0.5 to sit with the lower emblem.
+			// centred on the old spot; the marker, a child of the first emblem, drops 1 to sit
+			// with the lower emblem.
 			sprite.transform.position = sprite.transform.position + new Vector3(0,.5f,0);
 			sprite2.transform.position = sprite.transform.position - new Vector3(0,1f,0);
 			
-			indicator.transform.position = indicator.transform.position - new Vector3(0,0.5f,0);
+			indicator.transform.position = indicator.transform.position - new Vector3(0,1f,0);
 			
 			sprite.PauseAnim();
 			sprite2.PauseAnim();

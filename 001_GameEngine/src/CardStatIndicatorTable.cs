@@ -7,8 +7,9 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 	protected PackedSprite healthSprite;
 	public bool showHealth = true;
 
-	private Color staminaColor = new Color( 0.5568628f, 1.0f, 0.1254902f, 1.0f );
-	private Color damageColor = new Color( 1f, 0.1254902f, 0.1254902f, 1.0f ); 
+	// Colour tags of the sprite text, as GameConstants' colours are written.
+	private string staminaColor = "[#8eff20]";
+	private string damageColor = "[#ff2020]";
 	
 	protected PackedSprite fastAttackSprite,
 	slowAttackSprite,
@@ -74,7 +75,8 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		txtStrength = (cs.Power ?? 0).ToString();
 		if( !(Card is Creature) )
 		{
-            healthSprite.Hide( true );
+            if( healthSprite != null )
+                healthSprite.Hide( true );
             return;
 		}
 		else
@@ -87,15 +89,15 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 			
 			if( strengthToShow == 0 || !showHealth )
 			{
-				healthSprite.Hide( true );
+				if( healthSprite != null )
+					healthSprite.Hide( true );
 				strengthText.transform.localPosition = strengthOrigPos;
 			}
 			else
 			{
 				if( strengthToShow > 0 )
 				{
-					// Appending a Color adds its text form to the string, which is then shown in
-					// strengthText.
+					// The colour tag colours the rest of the text shown in strengthText.
 					txtStrength += staminaColor;
 					txtStrength += "+";
 				}
@@ -104,7 +106,8 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 					txtStrength += damageColor;
 				}
 				txtStrength += strengthToShow;
-				healthSprite.Hide( false );
+				if( healthSprite != null )
+					healthSprite.Hide( false );
 				// When the health sprite is showing, the strength text moves 0.45 right so the
 				// text and the sprite do not overlap.
 				strengthText.transform.localPosition = strengthCompensatedPos;
@@ -150,7 +153,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		// toughness icon moves half the health sprite's width to the right whenever that sprite is
 		// visible.
 		float offsetNeeded = 0;
-		if( !healthSprite.IsHidden() )
+		if( healthSprite != null && !healthSprite.IsHidden() )
 			offsetNeeded = healthSprite.width/2;
 		if( toughnessSprite != null )
 		{
@@ -424,7 +427,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 				doppelgangerEffect = null;
 			}
 		}
-		else if( cloneEffect != null || mimicEffect != null || rakshasaEffect != null || doppelgangerEffect != null )
+		else if( cloneEffect != null || mimicEffect != null || rakshasaEffect != null || doppelgangerEffect != null || doppelgangerEffect2 != null )
 		{
 			GameObject.Destroy( cloneEffect );
 			cloneEffect = null;
@@ -434,11 +437,15 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 			rakshasaEffect = null;
 			GameObject.Destroy( doppelgangerEffect );
 			doppelgangerEffect = null;
+			// The full-size overlay of a card that a doppelganger changed goes when it reverts.
+			GameObject.Destroy( doppelgangerEffect2 );
+			doppelgangerEffect2 = null;
 		}
 		if( cs.drawCardsWhenDestroyed != null && cs.drawCardsWhenDestroyed.Value == 3 )
 		{
 			if( clingEffect == null )
 			{
+				DestroyChainEffects();
 				clingEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(149), true );
 				clingEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				clingEffect.transform.parent = transform;
@@ -450,6 +457,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( lunarEffect == null )
 			{
+				DestroyChainEffects();
 				lunarEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(169), true );
 				lunarEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				lunarEffect.transform.parent = transform;
@@ -461,6 +469,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( oasisEffect == null )
 			{
+				DestroyChainEffects();
 				oasisEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(154), true );
 				oasisEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				oasisEffect.transform.parent = transform;
@@ -472,6 +481,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( kingEffect == null )
 			{
+				DestroyChainEffects();
 				kingEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(144), true );
 				kingEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				kingEffect.transform.parent = transform;
@@ -483,6 +493,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( embalmerEffect == null )
 			{
+				DestroyChainEffects();
 				embalmerEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(131), true );
 				embalmerEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				embalmerEffect.transform.parent = transform;
@@ -494,6 +505,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( diyuEffect == null )
 			{
+				DestroyChainEffects();
 				diyuEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(147), true );
 				diyuEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				diyuEffect.transform.parent = transform;
@@ -505,6 +517,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( bladesEffect == null )
 			{
+				DestroyChainEffects();
 				bladesEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(146), true );
 				bladesEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				bladesEffect.transform.parent = transform;
@@ -516,6 +529,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( cloudsEffect == null )
 			{
+				DestroyChainEffects();
 				cloudsEffect = CardToPrefab.GetMiniCardInstanceForMenus(CardManager.GetCopyOfCard(148), true );
 				cloudsEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				cloudsEffect.transform.parent = transform;
@@ -527,6 +541,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		{
 			if( underworldsClaimEffect == null )
 			{
+				DestroyChainEffects();
 				underworldsClaimEffect = CardToPrefab.GetMiniCardInstanceForMenus( CardManager.GetCopyOfCard( 213 ), true );
 				underworldsClaimEffect.transform.localScale = new Vector3( 0.25f, 0.25f, 1.0f );
 				underworldsClaimEffect.transform.parent = transform;
@@ -536,30 +551,38 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		}
 		else
 		{
-		    // Only one effect in this else-if chain can be shown per refresh, so any icon left
-		    // over from an earlier refresh is cleared here. GameObject.Destroy accepts null, which
-		    // is why every field is destroyed without a check.
-		    if (clingEffect != null || oasisEffect != null || kingEffect != null || embalmerEffect != null || diyuEffect != null || bladesEffect != null || cloudsEffect != null || lunarEffect != null || underworldsClaimEffect != null)
-			{
-				GameObject.Destroy( clingEffect );
-				clingEffect = null;
-				GameObject.Destroy( oasisEffect );
-				oasisEffect = null;
-				GameObject.Destroy( kingEffect );
-				kingEffect = null;
-				GameObject.Destroy( embalmerEffect );
-				embalmerEffect = null;
-				GameObject.Destroy( diyuEffect );
-				diyuEffect = null;
-				GameObject.Destroy( bladesEffect );
-				bladesEffect = null;
-				GameObject.Destroy( cloudsEffect );
-				cloudsEffect = null;
-				GameObject.Destroy( lunarEffect );
-				lunarEffect = null;
-				GameObject.Destroy( underworldsClaimEffect );
-				underworldsClaimEffect = null;
-			}
+			DestroyChainEffects();
+		}
+	}
+	
+	/// <summary>
+	/// Only one effect in the else-if chain of UpdateIcons can be shown per refresh, so any icon
+	/// left over from an earlier refresh is cleared here, also when another entry of the chain
+	/// takes its place. GameObject.Destroy accepts null, which is why every field is destroyed
+	/// without a check.
+	/// </summary>
+	private void DestroyChainEffects()
+	{
+		if (clingEffect != null || oasisEffect != null || kingEffect != null || embalmerEffect != null || diyuEffect != null || bladesEffect != null || cloudsEffect != null || lunarEffect != null || underworldsClaimEffect != null)
+		{
+			GameObject.Destroy( clingEffect );
+			clingEffect = null;
+			GameObject.Destroy( oasisEffect );
+			oasisEffect = null;
+			GameObject.Destroy( kingEffect );
+			kingEffect = null;
+			GameObject.Destroy( embalmerEffect );
+			embalmerEffect = null;
+			GameObject.Destroy( diyuEffect );
+			diyuEffect = null;
+			GameObject.Destroy( bladesEffect );
+			bladesEffect = null;
+			GameObject.Destroy( cloudsEffect );
+			cloudsEffect = null;
+			GameObject.Destroy( lunarEffect );
+			lunarEffect = null;
+			GameObject.Destroy( underworldsClaimEffect );
+			underworldsClaimEffect = null;
 		}
 	}
 	

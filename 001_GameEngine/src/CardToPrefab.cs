@@ -335,6 +335,10 @@ public class CardToPrefab
 		CardToPrefab.cardDisabledTablePrefab = null;
 		CardToPrefab.cardShadowHandPrefab = null;
 		CardToPrefab.zoomedCardPrefab = null;
+		CardToPrefab.circularCardTemplate = null;
+		CardToPrefab.cardFlashPrefab = null;
+		CardToPrefab.cardRingHandElitePrefab = null;
+		CardToPrefab.cardRingTableElitePrefab = null;
 		Resources.UnloadUnusedAssets ();
 	}
 	#endregion

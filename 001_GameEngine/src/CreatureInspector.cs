@@ -34,12 +34,17 @@ public class CreatureInspector : MonoBehaviour {
         // kept from the visible position.
         hiddenPosition = new Vector3(Camera.main.orthographicSize * 2, gameObject.transform.position.y, gameObject.transform.position.z);
         gameObject.transform.position = hiddenPosition;
-        MainGameUIController.UIModeChanged += HandleUIModeChanged;
     }
 
     /// <summary>
-    /// Unsubscribes in OnDisable, but the subscription is only made in Start.
+    /// Subscribes in OnEnable and unsubscribes in OnDisable, so a panel made active again hears
+    /// the mode changes again.
     /// </summary>
+    private void OnEnable()
+    {
+        MainGameUIController.UIModeChanged += HandleUIModeChanged;
+    }
+
     private void OnDisable()
     {
         MainGameUIController.UIModeChanged -= HandleUIModeChanged;
@@ -121,9 +126,8 @@ public class CreatureInspector : MonoBehaviour {
             }
             if (card.Ability.dominationCost > 0)
             {
-                // This line assigns rather than appends, so when both costs are above zero, the
-                // resource cost text written just above is replaced by the domination cost.
-                abilityText.Text = card.Ability.dominationCost + "@ ";
+                // Appended, so when both costs are above zero both are shown.
+                abilityText.Text += card.Ability.dominationCost + "@ ";
                 resourceCostAdded = true;
             }
             if (resourceCostAdded)

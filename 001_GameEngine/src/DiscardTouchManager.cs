@@ -60,7 +60,7 @@ public class DiscardTouchManager : MonoBehaviour
         visiblePosition = hiddenPosition;
         visiblePosition.x = -12.75f;
 
-        for (int i = 0; i < targetingHighlights.Count; i++)
+        for (int i = 0; i < 8; i++)
         {
             targetingHighlights.Add(Instantiate(targetingHighlightPrefab) as GameObject);
             targetingHighlights[i].active = false;
@@ -118,21 +118,20 @@ public class DiscardTouchManager : MonoBehaviour
         {
             Game.Instance.TurnChangedEvent -= TurnChangeUpdate;
             Game.Instance.GameStarting -= GameStartingHandler;
-            if (Game.Instance.Type == Game.GameType.TUTORIAL) {
-                opposingPlayer.CardAddedToGraveyardEvent -= DiscardedCard;
-            }
         }
         if (MainGameUIController.Instance != null) {
             MainGameUIController.Instance.SelectedCardChangedEvent -= UpdateCardSelection;
         }
         if (localPlayer != null)
         {
-            localPlayer.CardRemovedFromHandEvent -= DiscardedCard;
+            localPlayer.CardRemovedFromGraveyardEvent -= RemovedCard;
             localPlayer.CardAddedToGraveyardEvent -= DiscardedCard;
             localPlayer.DiscardPileUpdated -= OrderUpdated;
         }
         if (opposingPlayer != null)
         {
+            opposingPlayer.CardAddedToGraveyardEvent -= DiscardedCard;
+            opposingPlayer.CardRemovedFromGraveyardEvent -= RemovedCard;
             opposingPlayer.DiscardPileUpdated -= OrderUpdated;
         }
 		MainGameUIController.UIModeChanged -= HandleUIModeChanged;
@@ -202,7 +201,7 @@ public class DiscardTouchManager : MonoBehaviour
         if (GOList == activeGOs) //Only want these animations when this is the pile that's currently being displayed.
         {
             StopCoroutine("animateCards");
-            StartCoroutine(animateCards());
+            StartCoroutine("animateCards");
         }
 
 		if (playerDiscardOpen && !enemyDiscardOpen)
@@ -420,7 +419,7 @@ public class DiscardTouchManager : MonoBehaviour
             }
 
             StopCoroutine("animateCards");
-            StartCoroutine(animateCards());
+            StartCoroutine("animateCards");
 
             // When the pile is longer than one page, the view opens on the last page, where the
             // most recent index is.

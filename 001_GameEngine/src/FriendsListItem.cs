@@ -156,6 +156,9 @@ public class FriendsListItem : MonoBehaviour {
 			}
 			else
 			{
+				// A reused row may still show the accept and decline of an earlier request.
+				pendingContainer.SetActive( false );
+				_buttonsContainer.SetActive( true );
 				UpdateButton( _chatButton, false );
 				UpdateButton( _challengeButton, false );
 			}

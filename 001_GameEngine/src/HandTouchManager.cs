@@ -200,7 +200,7 @@ public class HandTouchManager : MonoBehaviour {
 		// grows.
 		if(l==activeGOs) {
 			StopCoroutine("animateCards");
-			StartCoroutine(animateCards());
+			StartCoroutine("animateCards");
 		}
 	}
 	
@@ -285,9 +285,10 @@ public class HandTouchManager : MonoBehaviour {
 				button.CancelFinished();
 				
 				//HIGHLIGHT UNUSUALLY DEPLOYABLE CARDS (probably just the venosect)
-				if ((canPlayCardForFree) || ((card is Creature) && canDeployUnusually))
+				if (((canPlayCardForFree) || ((card is Creature) && canDeployUnusually)) && iHL < targetingHighlights.Count)
 				{
-					// One highlight per free-play card, taken from the front of the pool in order.
+					// One highlight per free-play card, taken from the front of the pool in order,
+					// while the pool lasts.
 					targetingHighlights[iHL].transform.parent = go.transform;
 					targetingHighlights[iHL].transform.localPosition = new Vector3(0.0f, 0.0f, -0.05f);
 					targetingHighlights[iHL].active = true;

@@ -118,8 +118,9 @@ public class IfAbilityButton : MonoBehaviour {
                 {
                     case MainGameUIController.UI_MODE.CARD_INSPECT:
                         break;
-                    // Going from ability activation to inspect or enemy hero selection keeps the
+                    // Going from ability activation to inspect or a hero selection keeps the
                     // button up, since the new mode already set it.
+                    case MainGameUIController.UI_MODE.HERO_SELECTION:
                     case MainGameUIController.UI_MODE.ENEMY_HERO_SELECTION:
                         break;
                     default:

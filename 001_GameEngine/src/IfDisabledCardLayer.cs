@@ -110,7 +110,8 @@ public class IfDisabledCardLayer : MonoBehaviour
 					highlight.SetVisible (false);
 				}
 			} else {
-				if (transform.parent.GetComponent<IfMiniCard> ().Card.Owner == Game.Instance.LocalPlayerID && MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.NORMAL && Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID) {
+				// Only a mini-card on the table gets the usable highlight.
+				if (type == TYPE.TableCard && card.Owner == Game.Instance.LocalPlayerID && MainGameUIController.Instance.UIMode == MainGameUIController.UI_MODE.NORMAL && Game.Instance.PlayerIDWithTurn == Game.Instance.LocalPlayerID) {
 					// Only cards with a class below 196 get the usable highlight, and it follows
 					// the same hide flag.
 					if (card.CardClass < 196) {

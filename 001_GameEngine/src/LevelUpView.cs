@@ -382,6 +382,8 @@ public class LevelUpView : MonoBehaviour, IDismissable
         {
             ServerError(error);
             uncommonCard.RotateShow(true);
+            // A refused unlock can be tried again.
+            SetButtonActive(buttonUnlockUncommon, true);
         }
         else
         {
@@ -408,6 +410,7 @@ public class LevelUpView : MonoBehaviour, IDismissable
         {
             ServerError(error);
             rareCard.RotateShow(true);
+            SetButtonActive(buttonUnlockRare, true);
         }
         else
         {

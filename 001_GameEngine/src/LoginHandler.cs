@@ -44,7 +44,7 @@ public class LoginHandler : MonoBehaviour
         FacebookManager.loginFailedEvent += LoginFailedListener;
     }
 
-    void OnDestroy()
+    void OnDisable()
     {
         FacebookManager.sessionOpenedEvent -= SessionOpenedListener;
         FacebookManager.loginFailedEvent -= LoginFailedListener;
@@ -124,6 +124,7 @@ public class LoginHandler : MonoBehaviour
         this.account = pAccount;
         this.password = pPassword;
         rememberMe = pRememberMe;
+        fbUserId = string.Empty;
         this.loader = LoaderIcon.Get();
         loader.DisableCancelButton();
         loader.SetFeedbackText(Translations.GetString(1050));
@@ -559,6 +560,13 @@ public class LoginHandler : MonoBehaviour
 
     public void DefaultDeckChosen(string error, DeckData deck, List<CardCountData> cardPool)
     {
+        if (!string.IsNullOrEmpty(error))
+        {
+            Debug.Log(error);
+            loader.SetFeedbackText(Translations.GetString(1287));
+            RemoveLoader();
+            return;
+        }
         DownloadUserInformation(false);
     }
 

@@ -415,7 +415,7 @@ public class MainGameUIController : MonoBehaviour
 		
 		if (attackerDamage.healthAfter >= 0)
 		{	
-			attackerCard.Flash(IfMiniCard.FLASH_COLOR.HEAL);
+			attackerCard.Flash(IfMiniCard.FLASH_COLOR.DAMAGE);
 			attackerCard.ShowDamageEffect(attackerDamage.healthAfter - attackerDamage.healthBefore);
 		}
 		
@@ -449,7 +449,7 @@ public class MainGameUIController : MonoBehaviour
 		
 		if (attackerDamage.healthAfter >= 0)
 		{	
-			attackerCard.Flash(IfMiniCard.FLASH_COLOR.HEAL);
+			attackerCard.Flash(IfMiniCard.FLASH_COLOR.DAMAGE);
 			attackerCard.ShowDamageEffect(attackerDamage.healthAfter - attackerDamage.healthBefore);
 		}
 		

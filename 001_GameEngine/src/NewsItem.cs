@@ -84,6 +84,7 @@ public class NewsItem : MonoBehaviour
 
 		Vector3 pos = _image.transform.localPosition;
 		pos.y = -0.5f * _height;
+		_image.transform.localPosition = pos;
 	}
 
 	private float GetSpaceBetween(SpriteText above, SpriteText below)

@@ -156,11 +156,11 @@ public class QuestsHandler : MonoBehaviour
 		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		if(!won){
-			// A loss adds rankChangeIfLost to rank. A win subtracts rankChangeIfWon; the
-			// tier-limited variants below add it instead.
+			// A loss adds rankChangeIfLost to rank and a win adds rankChangeIfWon, as in the
+			// tier-limited variants below.
 			return playerData.rank + playerData.rankChangeIfLost;
 		}else{
-			return playerData.rank - playerData.rankChangeIfWon;
+			return playerData.rank + playerData.rankChangeIfWon;
 		}
 	}
 	
@@ -691,8 +691,8 @@ public class QuestsHandler : MonoBehaviour
 	{
 		Creature dest = (Creature)Array.Find(data, x => x is Creature);
 
-		// Only a power of exactly 1 counts; 0 does not.
-		if(dest.Owner != Game.Instance.LocalPlayerID && dest.GetActiveStats().StrikePower() == 1)
+		// A power of at most 1 counts, 0 too.
+		if(dest.Owner != Game.Instance.LocalPlayerID && dest.GetActiveStats().StrikePower() <= 1)
 		{
 			return 1;
 		}else{
@@ -761,8 +761,10 @@ public class QuestsHandler : MonoBehaviour
 				//remove node thats been captured by the opponent
 				if((int?)variables.nodeList[i].GetActiveStats().controlledBy == (int)Game.OpponentOfPlayerID(Game.Instance.LocalPlayerID) && variables.nodeList[i].GetActiveStats().controlledBy.HasValue)
 				{
-					// A removed node is never re-added, even if the local player retakes it.
+					// A removed node is never re-added, even if the local player retakes it. The
+					// index steps back so the node that moves into its place is checked too.
 					variables.nodeList.RemoveAt(i);
+					i--;
 				}
 			}
 		}else if(trigger == QuestManager.Triggers.GAME_OVER)

@@ -38,6 +38,10 @@ public class ScrollBar : MonoBehaviour
 			extra = normalizedPos - 1;
 			_bar.SetSize(_bar.width,normalHeight - extra * _barMaxPos);
 		}
+		else
+		{
+			_bar.SetSize(_bar.width,normalHeight);
+		}
 
 		normalizedPos = Mathf.Clamp(normalizedPos, 0.0f, 1.0f);
 		Vector3 tempPos = _bar.transform.localPosition;

@@ -201,8 +201,7 @@ public class Shop : MonoBehaviour
 			Destroy( enemyCardCover.transform.FindChild("bg").gameObject );
 		}
 
-		// These store handlers are never removed here, unlike PurchaseEnded, which is removed in
-		// OnDisable.
+		// These store handlers are removed in OnDestroy, and PurchaseEnded in OnDisable.
 		GoogleIABManager.queryInventorySucceededEvent += new Action<List<GooglePurchase>, List<GoogleSkuInfo>>(ProductListReceived);
 		GoogleIABManager.queryInventoryFailedEvent += new Action<string>(ProductListRequestFailed);
 
@@ -267,6 +266,12 @@ public class Shop : MonoBehaviour
 	void OnDisable()
 	{
 		IABAndroidEventListener.PurchaseEnded -= HandleLoadingStatusChangedEvent;
+	}
+
+	void OnDestroy()
+	{
+		GoogleIABManager.queryInventorySucceededEvent -= ProductListReceived;
+		GoogleIABManager.queryInventoryFailedEvent -= ProductListRequestFailed;
 	}
 	
 	public static Shop Instance { get; private set; }
@@ -647,6 +652,7 @@ public class Shop : MonoBehaviour
 	
 	void CancelledOpeningWebStore()
 	{
+		waitingForURL = false;
 		changeSubState( SUB_STATE.MAIN );
 	}
 	
@@ -718,10 +724,12 @@ public class Shop : MonoBehaviour
 			skuList[i] = products[i].productID;
 		}
 		
-		// With no server products the store inventory is never queried, so
-		// FinishedSubstateTransition is not called here and the loader stays until cancelled.
+		// With no server products the store inventory is never queried, so the transition
+		// finishes here.
 		if (skuList != null && skuList.Length > 0)
 			IABAndroid.queryInventory(skuList);
+		else
+			FinishedSubstateTransition();
 
 		// ProductListReceived iterates these products and shows only those the store also returned
 		// a SKU for.

@@ -33,8 +33,34 @@ public class EffectTests
 		Creature enemy = board.Place(11, P2, 2, 1);
 
 		Assert.False(board.Play.ActivateAbilityWithTargetCreature(P1, arcBolt, enemy));
+		Assert.False(board.Play.PlayCard(P1, arcBolt, null, out bool deployed));
 		Assert.False(enemy.IsDestroyed);
 		Assert.Contains(board.Game.PlayerWithID(P1).HandCards.cards, card => card == arcBolt);
+	}
+
+	[Fact]
+	public void ANodeActionNeedsANodeItCanTarget()
+	{
+		Board board = new Board();
+		board.Game.PlayerWithID(P1).PlayerStats.resources = 5;
+		Card callFromTheGrave = board.GiveCard(196, P1);
+		Assert.True(Customization.CanActivateAbility(board.Game, P1, callFromTheGrave));
+
+		// The stronghold is the only empty node the player controls.
+		board.Place(11, P1, 2, 4);
+		Assert.False(Customization.CanActivateAbility(board.Game, P1, callFromTheGrave));
+	}
+
+	[Fact]
+	public void AUnitsNodeEffectLeavesTheNodeItMovesFrom()
+	{
+		Board board = new Board();
+		Creature diplomat = board.Place(190, P1, 2, 3);
+		Assert.Contains(board.At(2, 3).DynNodeEffects, effect => effect.nodeEffectID == NodeEffect.diplomatEffect);
+
+		Assert.True(board.Play.MoveCreature(P1, diplomat, board.At(2, 2)));
+		Assert.DoesNotContain(board.At(2, 3).DynNodeEffects, effect => effect.nodeEffectID == NodeEffect.diplomatEffect);
+		Assert.Contains(board.At(2, 2).DynNodeEffects, effect => effect.nodeEffectID == NodeEffect.diplomatEffect);
 	}
 
 	[Fact]
@@ -94,6 +120,23 @@ public class EffectTests
 		Assert.False(board.Play.ActivateAbilityWithTargetCreature(P1, player.HeroCard, militia));
 		Assert.Equal(3, militia.GetActiveStats().Power);
 		Assert.Equal(4, player.PlayerStats.resources);
+	}
+
+	[Fact]
+	public void AHeroLetsItsPlayerDeployNextToFriendliesThisTurn()
+	{
+		Board board = new Board();
+		Player player = board.Game.PlayerWithID(P1);
+		player.SetHeroCardWithClass(141);
+		player.PlayerStats.resources = 5;
+		Assert.Equal(23141, ((Hero)player.HeroCard).HeroAbilityDescriptionKey);
+		board.Place(11, P1, 2, 2);
+		Creature militia = (Creature)board.GiveCard(11, P1);
+		Assert.False(Customization.CanDeployToNode(P1, militia, board.At(1, 2), true));
+
+		Assert.True(board.Play.ActivateAbility(P1, player.HeroCard));
+		Assert.True(Customization.CanDeployNextToFriendlies(board.Game, P1));
+		Assert.True(Customization.CanDeployToNode(P1, militia, board.At(1, 2), true));
 	}
 
 	[Fact]

@@ -51,6 +51,43 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AnExecutionerDestroysOnlyASurvivorItDamaged()
+	{
+		Board board = new Board();
+		Creature executioner = board.Place(185, P1, 2, 2);
+		Creature shield = board.Place(42, P2, 2, 1);
+		board.Play.MoveCreature(P1, executioner, board.At(2, 1));
+		Assert.True(shield.IsDestroyed);
+
+		board = new Board();
+		executioner = board.Place(185, P1, 2, 2);
+		Creature militia = board.Place(11, P2, 2, 1);
+		// Weakened to no power, it deals no damage and the unit it fought is left standing.
+		executioner.ApplyAbilityEffectAdditive(new CreatureStats { strength = -2 });
+		board.Play.MoveCreature(P1, executioner, board.At(2, 1));
+		Assert.Equal(0, militia.DamageTaken);
+		Assert.False(militia.IsDestroyed);
+	}
+
+	[Fact]
+	public void AnInertiaWellChargesOnlyAMoveThatIsMade()
+	{
+		Board board = new Board();
+		board.Place(198, P2, 2, 1);
+		Creature militia = board.Place(11, P1, 2, 2);
+		Player player = board.Game.PlayerWithID(P1);
+		board.Play.EndTurn(P1);
+		player.PlayerStats.resources = 5;
+
+		Assert.False(board.Play.MoveCreature(P1, militia, board.At(1, 2)));
+		Assert.Equal(5, player.PlayerStats.resources);
+		board.Play.EndTurn(P2);
+		player.PlayerStats.resources = 5;
+		Assert.True(board.Play.MoveCreature(P1, militia, board.At(1, 2)));
+		Assert.Equal(3, player.PlayerStats.resources);
+	}
+
+	[Fact]
 	public void MovesAreOneStepOnYourTurnAndNotOntoFriends()
 	{
 		Board board = new Board();

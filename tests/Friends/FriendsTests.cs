@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using GameServer;
 using GarbeRio.Extraordinaries.Server;
 using GarbeRio.GameEngine;
@@ -66,6 +67,10 @@ public class FriendsTests : IDisposable
 
 			HostHelper.Do("send _addFriendTextField Type ben");
 			HostHelper.Do("send FriendsOverlay AddFriend", 1f);
+			// Only ben, who is asked, gets the accept and decline buttons.
+			WaitUntil(() => Item("ben") != null, "ann sees her request to ben");
+			GameObject pending = (GameObject)typeof(FriendsListItem).GetField("pendingContainer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Item("ben"));
+			Assert.False(pending.activeSelf);
 			ben.WaitFor("Friend: ann Pending online");
 			ben.Do("send _friendListItem(Clone) PendingAccept");
 			ben.WaitFor("PendingFriendReply");

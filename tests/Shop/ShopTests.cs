@@ -120,6 +120,11 @@ public class ShopTests : IDisposable
 		Assert.Equal(855, Influence());
 		Press(i => i.Data == null);
 		Assert.Equal(855 + 20, Influence());
+
+		// The shop left behind no longer hears the store.
+		HostHelper.Do("Back");
+		HostHelper.Expect(STATES.MainMenu, "Back");
+		Assert.Null(typeof(GoogleIABManager).GetField("queryInventorySucceededEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
 	}
 }
 

@@ -51,6 +51,12 @@ public class XPTests : IDisposable
 
 		int before = ServerHelper.Reply<int>(done => MessageCreator._GetInfluence((error, amount) => done(amount)));
 		HostHelper.Do("send LevelUpView(Clone) BackgroundPressed");
+		// An unlock refused for want of influence can be tried again.
+		GameServer.Account account = ShopTests.AccountOf(server, "ivy");
+		account.influence = 0;
+		HostHelper.Do("send LevelUpView(Clone) ButtonUnlockUncommonCardPressed", 1f);
+		Assert.True(UnityEngine.Object.FindObjectOfType<LevelUpView>().buttonUnlockUncommon.GetComponent<UIButton>().controlIsEnabled);
+		account.influence = before;
 		HostHelper.Do("send LevelUpView(Clone) ButtonUnlockUncommonCardPressed", 1f);
 		HostHelper.Do("send LevelUpView(Clone) ButtonRedrawCommonCardPressed", 1f);
 		int owned = OwnedCards();

@@ -27,15 +27,17 @@ namespace GarbeRio.GameEngine
         }
 
         /// <summary>
-        /// Requires previousAttackedUnit to be set. It is destroyed with no check on damage or
-        /// survival.
+        /// Requires previousAttackedUnit to be set. It is destroyed only when it survived the
+        /// attack and took damage.
         /// </summary>
         public override bool ActivateCreatureAbility(System.Collections.Generic.List<Creature> targetObjects)
         {
             BeforeAbilityActivation(null);
 
             Creature creatureCard = card as Creature;
-            creatureCard.previousAttackedUnit.Destroyed();
+            Creature target = creatureCard.previousAttackedUnit;
+            if (!target.IsDestroyed && target.DamageTaken > 0)
+                target.Destroyed();
 
             AfterAbilityActivation();
             return true;

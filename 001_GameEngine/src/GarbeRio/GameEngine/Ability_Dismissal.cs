@@ -49,12 +49,12 @@ namespace GarbeRio.GameEngine
 			OriginalOwner.AddCardToDeck(new Deck.CardInfo(creature.CardClass, creature.CardID));
 			card.Game.PlayController.DrawCards(OriginalOwner.PlayerID, 1, false);
 
-			// The node is opened to whoever controlled the unit at the time of removal.
-			if (creature.Owner == Player.PLAYER_ID.P1)
+			// The node is opened to the original owner, who gets the free deployment.
+			if (creature.OriginalOwner == Player.PLAYER_ID.P1)
 			{
 				node.GetActiveStats().deployableForP1 = true;
 			}
-			else if (creature.Owner == Player.PLAYER_ID.P2)
+			else if (creature.OriginalOwner == Player.PLAYER_ID.P2)
 			{
 				node.GetActiveStats().deployableForP2 = true;
 			}

@@ -25,18 +25,18 @@ namespace GarbeRio.GameEngine
 			// Rebuilt on every activation so each target gets a fresh effect.
 			cEffectOpponent.effect = new CreatureStats();
 			cEffectOpponent.effect.canConquer = false;
+
+			// With no sacrifice this returns false before anything is paid, and a spell stays in
+			// the hand.
+			if (chosenSacrifice == null)
+			{
+				return false;
+			}
 		
 			BeforeAbilityActivation(targetObjects);
 			if (card is Spell)
 			{
 				card.Game.PlayerWithID(card.Owner).RemoveCardFromHand(card);
-			}
-			
-			// With no sacrifice this returns false, yet the spell has already been taken from the
-			// hand.
-			if (chosenSacrifice == null)
-			{
-				return false;
 			}
 
 			if (targetObjects != null)

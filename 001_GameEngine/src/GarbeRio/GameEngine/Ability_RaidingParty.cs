@@ -26,6 +26,7 @@ namespace GarbeRio.GameEngine
             // The effect is rebuilt on every activation so the bonus matches the current board
             // count.
             cEffect = new CreatureEffect();
+            cEffect.okIfInStronghold = true;
             cEffect.type = CreatureEffect.TYPE.ADDITIVE;
             cEffect.effect = statsEffect;
 

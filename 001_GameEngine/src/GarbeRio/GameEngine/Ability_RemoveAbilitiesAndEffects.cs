@@ -32,6 +32,8 @@ namespace GarbeRio.GameEngine
             CreatureStats targetStats = target.GetActiveStats();
             // A fresh copy of the target's class gives its base stats to compare against.
             CreatureStats actualCardStats = (CardManager.GetCopyOfCard(target.CardClass) as Creature).GetActiveStats();
+            // Each use starts from an empty effect, so nothing of an earlier target carries over.
+            cEffect.effect = new CreatureStats();
 
             if (Card.AreSameClass(card.CardClass, 139))
             {

@@ -44,8 +44,13 @@ namespace GarbeRio.GameEngine
 
             Node oldHostNode = target.HostNode;
             // The top creature is looked up again, since pre-activation may have changed the
-            // graveyard.
+            // graveyard; with none left the target stays where it is.
             newCreature = player.GetTopCreatureFromGraveyard();
+            if (newCreature == null)
+            {
+                AfterAbilityActivation();
+                return true;
+            }
 
             // The revived creature leaves the graveyard before the target enters it, so the target
             // can never be picked as its own replacement.

@@ -374,7 +374,7 @@ namespace GarbeRio.GameEngine {
 
 				bool ignore = false;
 				if (ignoreCards != null)
-					ignore = ignoreCards.Exists(cardId => cardId == card.CardID);
+					ignore = ignoreCards.Exists(cardId => cardId == card.CardClass);
 
 				if (!ignore)
 					cards.Add(card);

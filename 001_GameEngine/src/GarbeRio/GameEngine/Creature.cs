@@ -138,6 +138,7 @@ namespace GarbeRio.GameEngine
 			}
 
 			specialFeatureDescription = copy.specialFeatureDescription;
+			specialFeatureDescriptionKey = copy.specialFeatureDescriptionKey;
 		}
 
 		public override void ClearAllAbilitiesAndEffects ()
@@ -154,6 +155,7 @@ namespace GarbeRio.GameEngine
 			base.ClearAllAbilities ();
 			origNodeEffects.Clear ();
 			specialFeatureDescription = string.Empty;
+			specialFeatureDescriptionKey = 0;
 			persistentData.ClearSpecialAbilities ();
 		}
 

@@ -235,12 +235,12 @@ namespace GarbeRio.GameEngine {
             }
 
             if (newStats.attackBonus != null) {
+                int powerGained = (int)newStats.attackBonus - (attackBonus ?? 0);
                 attackBonus = newStats.attackBonus;
                 if (creature != null) {
                     if (realEffect) {
-                        // Reports the new bonus itself rather than the difference from the old
-                        // one.
-                        creature.GotPower((int)newStats.attackBonus);
+                        // Reports the difference from the old bonus.
+                        creature.GotPower(powerGained);
                     }
                 }
             }
@@ -434,9 +434,9 @@ namespace GarbeRio.GameEngine {
 
             if (newStats.attackBonus != null) {
                 attackBonus = attackBonus + newStats.attackBonus;
-                // Unlike ApplyReplacing, this runs even when realEffect is false and does not
-                // check whether creature is null.
-                creature.GotPower((int)newStats.attackBonus);
+                // Unlike ApplyReplacing, this runs even when realEffect is false.
+                if (creature != null)
+                    creature.GotPower((int)newStats.attackBonus);
             }
 
             if (newStats.defenseBonus != null) {

@@ -551,7 +551,7 @@ namespace GarbeRio.GameEngine
 			NodeStats nodeStats = n.GetActiveStats();
 			// A null playerID casts to a null NodeOwner. The second check stops an unowned node
 			// from matching it.
-			return ((nodeStats.controlledBy == (Node.NodeOwner)playerID) && (nodeStats.controlledBy != null));
+			return ((nodeStats.controlledBy == (Node.NodeOwner?)playerID) && (nodeStats.controlledBy != null));
 		}
 
 		public static bool CanEnterNode(Creature critter, Node node)
@@ -722,13 +722,7 @@ namespace GarbeRio.GameEngine
 			if (critter.IsDestroyed)
 				return;
 			
-			Node.NodeOwner oldOwner = NodeOwner(node);
-			
-			// UnitMovedToNode is raised here and raised again inside ConquerNode, so listeners
-			// receive it twice for a move made with an ability.
-			if (AIExtensions.OkToFireEvents())
-				UnitMovedToNode(critter, node, oldOwner);
-			
+			// ConquerNode raises UnitMovedToNode, once for the move.
 			ConquerNode(node, critter);
 			node.NeedsUpdate = true;
 		}
@@ -1425,8 +1419,6 @@ namespace GarbeRio.GameEngine
 			if (card is Spell && CanPlayCardForFree(game, playerID))
 				canPay = true;
 
-			// Node-target spells start with goodTargetExists already true, so the scan of nodes
-			// below cannot make it false.
 			bool goodTargetExists = true;
 			if (card is Spell && card.Ability.RequiresTargeting() && card.Ability.requiresSacrifice == false)
 			{
@@ -1437,6 +1429,7 @@ namespace GarbeRio.GameEngine
 					card.Ability.targetType == Ability.TARGET.ALL_FRIENDLY_NODES_INCLUDING_STRONGHOLD)
 				{
 					//iterate through nodes to see if there are any valid targets
+					goodTargetExists = false;
 					Node node;
 					Node[,] grid = game.Grid.Nodes;
 					int i, w = grid.GetLength(0),

@@ -16,9 +16,12 @@ namespace GarbeRio.GameEngine
 
 		public Hero(Hero copy,bool AI_copy) : base(copy,AI_copy) 
 		{
+			heroAbilityDescription = copy.heroAbilityDescription;
+			heroAbilityDescriptionKey = copy.heroAbilityDescriptionKey;
+			heroID = copy.heroID;
 		}
 
-		public Hero(Hero copy) : base(copy,false) 
+		public Hero(Hero copy) : this(copy,false) 
 		{
 		}
 

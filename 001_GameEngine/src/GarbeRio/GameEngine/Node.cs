@@ -368,9 +368,9 @@ namespace GarbeRio.GameEngine
             int resources = 0;
             foreach (PlayerEffect pe in origPlayerEffects)
             {
-                // Every player effect here must have a pEffect, even draw-only ones, or this loop
-                // throws. For example, entries with resources 2, null and 1 give 3.
-                resources += (pe.pEffect.resources == null ? 0 : pe.pEffect.resources.Value);
+                // A draw-only entry without a pEffect counts 0. For example, entries with resources
+                // 2, null and 1 give 3.
+                resources += (pe.pEffect == null || pe.pEffect.resources == null ? 0 : pe.pEffect.resources.Value);
             }
             
             return resources;
@@ -386,7 +386,7 @@ namespace GarbeRio.GameEngine
             int domination = 0;
             foreach (PlayerEffect pe in origPlayerEffects)
             {
-                domination += (pe.pEffect.domination == null ? 0 : pe.pEffect.domination.Value);
+                domination += (pe.pEffect == null || pe.pEffect.domination == null ? 0 : pe.pEffect.domination.Value);
             }
             
             return domination;

@@ -78,7 +78,7 @@ namespace GarbeRio.GameEngine
 
 		/// <summary>
 		/// SINGLE_NODE appends to this list, while ADJACENT and ALL replace it with the grid's
-		/// list.
+		/// list; RemoveNodeEffect starts it again empty.
 		/// </summary>
 		private List<Node> affectedNodes = new List<Node>(8);
 
@@ -111,6 +111,8 @@ namespace GarbeRio.GameEngine
 			onlyEmptyNodes = c.onlyEmptyNodes;
 			applyCreatureEffectOnce = c.applyCreatureEffectOnce;
 			isPersistentCreatureEffect = c.isPersistentCreatureEffect;
+			onlyDeployedCreature = c.onlyDeployedCreature;
+			forceExhaustDeployedCreature = c.forceExhaustDeployedCreature;
 		}
 
 		public void SwapOwner()
@@ -208,6 +210,9 @@ namespace GarbeRio.GameEngine
 				}
 				else if (this.nodeEffectID == 4)
 				{
+					// As on apply, strongholds never raise the notification.
+					if (adjNode is Stronghold)
+						continue;
 					// The removal event fires only once no other effect 4 remains on the node, so
 					// overlapping sources keep it marked.
 					List<NodeEffect> effects = adjNode.DynNodeEffects;
@@ -215,6 +220,7 @@ namespace GarbeRio.GameEngine
 						nodeEffectTriggered(adjNode, false);
 				}
 			}
+			affectedNodes = new List<Node>(8);
 		}
 
 		public int CompareTo(object x)

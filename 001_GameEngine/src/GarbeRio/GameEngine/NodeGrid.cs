@@ -465,9 +465,9 @@ namespace GarbeRio.GameEngine
         {
             bool t = true;
             string output = string.Empty;
-            for (int y = 0; y < width; y++)
+            for (int y = 0; y < height; y++)
             {
-                for (int x = 0; x < height; x++)
+                for (int x = 0; x < width; x++)
                 {
                     if (grid[x, y].Card != null)
                     {

@@ -139,11 +139,11 @@ namespace GarbeRio.GameEngine
             // If it is a spell
             else if (card is Spell)
             {
-                ActivateAbility(playerID, card);
+                return ActivateAbility(playerID, card);
             }
 
-            // For a spell the result of ActivateAbility is ignored. Any card that is neither a
-            // creature nor a spell also returns true without doing anything.
+            // Any card that is neither a creature nor a spell returns true without doing
+            // anything.
             return true;
         }
 
@@ -333,6 +333,20 @@ namespace GarbeRio.GameEngine
                 return RW(false);
             }
 
+            if(critter.Owner != playerID || playerID != game.PlayerIDWithTurn)
+            {
+                return RW(false);
+            }
+
+            // Defenders get a free 'first shot'. Fire off an ATK event.
+            Creature defender = toNode.Card;
+
+            // Can't attack your own men.
+            if(defender != null &&defender.Owner == playerID)
+            {
+                return RW(false);
+            }
+
             // Apply MP cost for inertia well.
             foreach(NodeEffect nodeEffect in critter.HostNode.DynNodeEffects) {
                 // Only the first matching effect on the current node is charged, because of the
@@ -355,20 +369,6 @@ namespace GarbeRio.GameEngine
                 }
             }
 
-            if(critter.Owner != playerID || playerID != game.PlayerIDWithTurn)
-            {
-                return RW(false);
-            }
-
-            // Defenders get a free 'first shot'. Fire off an ATK event.
-            Creature defender = toNode.Card;
-
-            // Can't attack your own men.
-            if(defender != null &&defender.Owner == playerID)
-            {
-                return RW(false);
-            }
- 
             if(defender != null)
             {
                 critter.previousAttackedUnit = defender;

@@ -136,6 +136,7 @@ namespace GarbeRio.GameEngine
 			// Tutorial games keep the list order so scripted draws come out as listed.
 			if(game.Type != Game.GameType.TUTORIAL)
 				deck.Shuffle ();
+			NotifyCardCountChanged ();
 		}
 
 		/// <summary>

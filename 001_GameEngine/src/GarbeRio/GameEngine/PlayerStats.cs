@@ -151,6 +151,12 @@ namespace GarbeRio.GameEngine
 				if (this.nonOptionalDeployment != null && this.nonOptionalDeployment <= 0)
 					this.nonOptionalDeployment = null;
 			}
+			// These two allowances hold at 0 or more and are off at -1 once used, so a sum of 0
+			// keeps them.
+			if (ve.nextCardFree != null)
+				this.nextCardFree = (this.nextCardFree ?? 0) + ve.nextCardFree;
+			if (ve.deployAdjacentFriendlies != null)
+				this.deployAdjacentFriendlies = (this.deployAdjacentFriendlies ?? 0) + ve.deployAdjacentFriendlies;
 			return true;
 		}
 
