@@ -45,12 +45,12 @@ namespace GarbeRio.GameEngine
 			NodeStats nodeStats = node.GetActiveStats();
 			nEffect.onlyDeployedCreature = true;
 			nEffect.EffectParent = card;
-			// Only the controller at removal may deploy on the node again.
-			if (targetCard.Owner == Player.PLAYER_ID.P1)
+			// Only the original owner, who gets the free deployment, may deploy on the node again.
+			if (targetCard.OriginalOwner == Player.PLAYER_ID.P1)
 			{
 				nodeStats.deployableForP1 = true;
 			}
-			else if (targetCard.Owner == Player.PLAYER_ID.P2)
+			else if (targetCard.OriginalOwner == Player.PLAYER_ID.P2)
 			{
 				nodeStats.deployableForP2 = true;
 			}
