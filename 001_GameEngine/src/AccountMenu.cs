@@ -449,7 +449,7 @@ public class AccountMenu : MonoBehaviour
         if (responseTable.Contains("email"))
             email = responseTable["email"].ToString();
 
-		Debug.Log(string.Concat("FB id: ", id, ", username: ", username));
+		Debug.Log("FB id: " + id + ", username: " + username);
 		
 		if (id != null && id != string.Empty)
 		{		
@@ -473,7 +473,7 @@ public class AccountMenu : MonoBehaviour
 		fbId = string.Empty;
 		FacebookCombo.logout();
 		
-		Debug.Log(string.Concat("Facebook login failed: ", error));
+		Debug.Log("Facebook login failed: " + error);
 	}
 	
     void SendSetFacebookIdMessage(string email)

@@ -247,7 +247,7 @@ public class CardToPrefab
 				// The collider is sized to the ring sprite's height, square on x and y, so taps
 				// register on the whole ring and not just the card mesh. customCollider keeps
 				// UIButton from replacing it.
-				BoxCollider coll = cards.AddComponent<BoxCollider> () as BoxCollider;
+				BoxCollider coll = cards.AddComponent<BoxCollider> ();
 				float size = ringCards.GetComponent<PackedSprite> ().height;
 				coll.size = new Vector3 (size, size, 0);
 				cards.GetComponent<UIButton> ().customCollider = true;

@@ -483,7 +483,7 @@ public class DiscardTouchManager : MonoBehaviour
             enemyDiscardOpen = false;
         }
 
-        PackedSprite background = (PackedSprite) gameObject.transform.FindChild("Discard Background").GetComponent<PackedSprite>();
+        PackedSprite background = gameObject.transform.FindChild("Discard Background").GetComponent<PackedSprite>();
         if (background != null)
         {
             background.SetColor(backgroundColor);

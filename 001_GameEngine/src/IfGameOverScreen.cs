@@ -25,8 +25,8 @@ public class IfGameOverScreen : MonoBehaviour
     /// Both hold translation keys, not counts. They are overwritten by the game-over event before
     /// Show reads them.
     /// </summary>
-    int result = (int) 1;
-    int result_reason = (int) 1;
+    int result = 1;
+    int result_reason = 1;
     InitPlayerData myData;
 	InitPlayerData opponentData;
 	int XPGained=0;
@@ -75,66 +75,66 @@ public class IfGameOverScreen : MonoBehaviour
                 if (winner == Game.Instance.LocalPlayerID)
                 {
                     EventReporter.ReportEvent("MATCH_WON", true, false, "Reason", "Conquest");
-                    result_reason = (int)1186;  /// 1186 = CONQUEST VICTORY
+                    result_reason = 1186;  // 1186 = CONQUEST VICTORY
                 }
                 else
                 {
                     EventReporter.ReportEvent("MATCH_LOST", true, false, "Reason", "Conquest");
-                    result_reason = (int)1293;  /// 1293 = THE ENEMY HAS CONQUERED YOU
+                    result_reason = 1293;  // 1293 = THE ENEMY HAS CONQUERED YOU
                 }
                 break;
             case Game.VictoryType.Domination:
                 if (winner == Game.Instance.LocalPlayerID)
                 {
                     EventReporter.ReportEvent("MATCH_WON", true, false, "Reason", "Domination");
-                    result_reason = (int)1184;  /// 1184 = DOMINATION VICTORY		
+                    result_reason = 1184;  // 1184 = DOMINATION VICTORY		
                 }
                 else
                 {
                     EventReporter.ReportEvent("MATCH_LOST", true, false, "Reason", "Domination");
-                    result_reason = (int)1292;  /// 1292 = THE ENEMY HAS DOMINATED YOU
+                    result_reason = 1292;  // 1292 = THE ENEMY HAS DOMINATED YOU
                 }
                 break;
             case Game.VictoryType.Forfeit:
                 if (winner == Game.Instance.LocalPlayerID)
                 {
                     EventReporter.ReportEvent("MATCH_WON", true, false, "Reason", "Forfeit");
-                    result_reason = (int)1304;  /// 1304 = OPPONENT FORFEITED
+                    result_reason = 1304;  // 1304 = OPPONENT FORFEITED
                 }
                 else
                 {
                     EventReporter.ReportEvent("MATCH_LOST", true, false, "Reason", "Forfeit");
-                    result_reason = (int)1187;  /// 1187 = YOU FORFEITED
+                    result_reason = 1187;  // 1187 = YOU FORFEITED
                 }
                 break;
             case Game.VictoryType.Time_Out:
                 if (winner == Game.Instance.LocalPlayerID)
                 {
                     EventReporter.ReportEvent("MATCH_TIMED_OUT", true);
-                    result_reason = (int)1183;  /// 1183 = TIME OUT - VICTORY!
+                    result_reason = 1183;  // 1183 = TIME OUT - VICTORY!
                 }
                 else
                 {
                     EventReporter.ReportEvent("MATCH_TIMED_OUT", true);
-                    result_reason = (int)1188;  /// 1188 = YOU ARE OUT OF TIME
+                    result_reason = 1188;  // 1188 = YOU ARE OUT OF TIME
                 }
                 break;
         }
 
         // This comes after the switch so a lost connection replaces any reason set there.
         if(vt == Game.VictoryType.Lost_Connection)
-            result_reason = (int) 1197;
+            result_reason = 1197;
 
         // The result headline depends only on the winner, so it is set even for a lost connection.
         if (aWinner == Game.Instance.LocalPlayerID)
         {
-            /// 1294 = NICELY PLAYED... YOU WIN!
-            result = (int)1294;
+            // 1294 = NICELY PLAYED... YOU WIN!
+            result = 1294;
         }
         else 
         {
-            /// 1295 = SORRY, YOU LOST THIS MATCH
-            result = (int)1295;
+            // 1295 = SORRY, YOU LOST THIS MATCH
+            result = 1295;
         }
     }
 

@@ -48,7 +48,7 @@ public class MainMenuManager : MonoBehaviour
 		
 		if (SinglePlayerGame.offlineGame)
 		{
-			(ExtensionMethods.FindByName(transform, "RegisterButton") as Transform).gameObject.SetActive(false);
+			ExtensionMethods.FindByName(transform, "RegisterButton").gameObject.SetActive(false);
 			Debug.Log("Offline");
 
 			// The static flag keeps the offline notice to once per session, even when the menu
@@ -150,7 +150,7 @@ public class MainMenuManager : MonoBehaviour
 		}
 
 		// The exit button is always removed.
-		GameObject exitGameButton = (this.transform.FindChild("Main/ExitGameButton") as Transform).gameObject;
+		GameObject exitGameButton = this.transform.FindChild("Main/ExitGameButton").gameObject;
 		GameObject.Destroy(exitGameButton);
 	}
 	

@@ -230,7 +230,7 @@ public static class MessageCreator
 
 	public static void _WonSinglePlayerGame()
 	{
-		Send(new WonSinglePlayerGameMessage(Session), (DelegateResult)null);
+		Send(new WonSinglePlayerGameMessage(Session), null);
 	}
 
 	public static void _RewardCardProductPrices(DelegateRewardCardProductPrices callback)
@@ -259,12 +259,12 @@ public static class MessageCreator
 
 	public static void _SetUserCompletedTutorial(int tutorialId)
 	{
-		Send(new SetUserCompletedTutorialMessage(Session) { tutorialId = tutorialId }, (DelegateResult)null);
+		Send(new SetUserCompletedTutorialMessage(Session) { tutorialId = tutorialId }, null);
 	}
 
 	public static void _SetUserSkippedTutorial()
 	{
-		Send(new SetUserSkippedTutorialMessage(Session), (DelegateResult)null);
+		Send(new SetUserSkippedTutorialMessage(Session), null);
 	}
 
 	public static void _GetQuests(Action<string, List<QuestData>, DateTime> callback)
@@ -274,7 +274,7 @@ public static class MessageCreator
 
 	public static void _UpdateQuest(QuestData quest)
 	{
-		Send(new UpdateQuestMessage(Session) { quest = quest }, (DelegateResult)null);
+		Send(new UpdateQuestMessage(Session) { quest = quest }, null);
 	}
 
 	public static void _ClaimQuestReward(Action<string, QuestRewardData, int> callback, int questId)
@@ -362,17 +362,17 @@ public static class MessageCreator
 	public static void _PlayerMove(PlayerMoveMessage move)
 	{
 		move.sessionId = Session;
-		Send(move, (DelegateResult)null);
+		Send(move, null);
 	}
 
 	public static void _StartPoll()
 	{
-		Send(new StartPollMessage(Session), (DelegateResult)null);
+		Send(new StartPollMessage(Session), null);
 	}
 
 	public static void _StillAlive()
 	{
-		Send(new StillAliveMessage(Session), (DelegateResult)null);
+		Send(new StillAliveMessage(Session), null);
 	}
 
 	#endregion

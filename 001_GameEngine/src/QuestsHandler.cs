@@ -182,7 +182,7 @@ public class QuestsHandler : MonoBehaviour
 		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		// A player with no leaderboard rank earns nothing here.
-		if ((int)MainSupport.UserLeaderboardRank == (int)LeaderboardRank.None) {
+		if (MainSupport.UserLeaderboardRank == LeaderboardRank.None) {
 			return 0;
 		} else {
 			if (!won) {

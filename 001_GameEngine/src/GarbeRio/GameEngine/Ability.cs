@@ -102,7 +102,7 @@ namespace GarbeRio.GameEngine
 		public bool discards;
 
 		//what type of triggering event is this ability (ie. on play)
-		public System.Nullable<GameConstants.Trigger> trigger;
+		public GameConstants.Trigger? trigger;
 
 		//can this ability only be used once per turn
 		public bool oncePerTurn;

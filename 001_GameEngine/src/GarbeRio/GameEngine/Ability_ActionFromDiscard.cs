@@ -28,7 +28,7 @@ namespace GarbeRio.GameEngine
         public override bool ActivatePlayerAbility()
         {
             Player p = card.Game.PlayerWithID(card.Owner);
-            Spell top = (Spell)card.Game.PlayerWithID(p.PlayerID).GetTopActionFromGraveyard(null);
+            Spell top = card.Game.PlayerWithID(p.PlayerID).GetTopActionFromGraveyard(null);
             if (top == null)
             {
                 return false;

@@ -23,7 +23,7 @@ namespace GarbeRio.GameEngine
 
 		public override object Clone ()
 		{
-			return new Ability_HarbingerOfDoom((Ability_HarbingerOfDoom)this);
+			return new Ability_HarbingerOfDoom(this);
 		}
 
 		public override bool ActivateCreatureAbility (List<Creature> targetObjects)

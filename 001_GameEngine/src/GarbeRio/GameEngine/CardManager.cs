@@ -339,7 +339,7 @@ namespace GarbeRio.GameEngine {
 		}
 
 		public static List<Card> GetCardsByRarity(int rarity, bool includeElite) {
-			return GetCardsByRarity(rarity, (List<GameConstants.Faction>)null, null, includeElite);
+			return GetCardsByRarity(rarity, null, null, includeElite);
 		}
 
 		public static List<Card> GetCardsByRarity(int rarity, List<int> ignoreCards, bool includeElite) {

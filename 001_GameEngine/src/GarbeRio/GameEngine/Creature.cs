@@ -698,7 +698,7 @@ namespace GarbeRio.GameEngine
 		}
 
 		public void AddOrigNodeEffect(NodeEffect nodeEffect) {
-			nodeEffect.EffectParent = (Card) this;
+			nodeEffect.EffectParent = this;
 			this.origNodeEffects.Add (nodeEffect);
 		}
 

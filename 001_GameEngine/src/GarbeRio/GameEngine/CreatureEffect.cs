@@ -63,7 +63,7 @@ namespace GarbeRio.GameEngine
 		/// </summary>
 		public int CompareTo(object x)
 		{
-			return (int)(this.type - (x as CreatureEffect).type);
+			return this.type - (x as CreatureEffect).type;
 		}
 	}
 }

@@ -176,7 +176,7 @@ namespace GarbeRio.GameEngine {
                 throw new InvalidOperationException("Wrong type of EffectVariables applied to Creature.");
             }
 
-            CreatureStats newStats = (CreatureStats)newData;
+            CreatureStats newStats = newData;
 
             if (newStats.movementPoints != null) {
                 movementPoints = newStats.movementPoints;
@@ -345,7 +345,7 @@ namespace GarbeRio.GameEngine {
                 throw new InvalidOperationException();
             }
 
-            CreatureStats newStats = (CreatureStats)newData;
+            CreatureStats newStats = newData;
 
             if (newStats.movementPointsUsed != null) {
                 // Lifted addition yields null when the current value is null; callers are expected

@@ -225,7 +225,7 @@ namespace GarbeRio.GameEngine
 
 		public int CompareTo(object x)
 		{
-			return (int)(this.type - (x as NodeEffect).type);
+			return this.type - (x as NodeEffect).type;
 		}
 	}
 }
