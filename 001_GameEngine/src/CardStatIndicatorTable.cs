@@ -120,13 +120,11 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 	public void UpdateIcons()
 	{
 		// Comparing each nullable bool with true treats null as false.
-		bool icon = true;
-		
 		CreatureStats cs = (Card as Creature).GetActiveStats();
 		
 		if( fastAttackSprite != null )
 		{
-			if( cs.actsFirstWhenAttacking == icon || cs.actsFirstWhenDefending == icon )
+			if( cs.actsFirstWhenAttacking == true || cs.actsFirstWhenDefending == true )
 				fastAttackSprite.Hide( false );
 			else
 				fastAttackSprite.Hide( true );
@@ -134,7 +132,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 		
 		if( slowAttackSprite != null )
 		{
-			if( cs.actsLastWhenAttacking == icon || cs.actsLastWhenDefending == icon )
+			if( cs.actsLastWhenAttacking == true || cs.actsLastWhenDefending == true )
 				slowAttackSprite.Hide( false );
 			else
 				slowAttackSprite.Hide( true );
@@ -228,7 +226,6 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 	/// </summary>
 	protected void UpdateConstantEffects()
 	{
-		bool truthy = true;
         CreatureStats cs = (Card as Creature).GetActiveStats();
 		CreatureStats cp = (Card as Creature).GetPersistentStats();
 		CreatureStats cr = (CardManager.GetReferenceCard( Card.OriginalCardClass ) as Creature).GetActiveStats();
@@ -489,7 +486,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 			kingEffect.transform.localPosition = startPos;
 			NextPosition( ref startPos );
 		}
-		else if( cs.removeWhenDestroyed == truthy && !Card.AreSameClass( Card.CardClass, 173 ) && !Card.AreSameClass( Card.CardClass, 174 ) )
+		else if( cs.removeWhenDestroyed == true && !Card.AreSameClass( Card.CardClass, 173 ) && !Card.AreSameClass( Card.CardClass, 174 ) )
 		{
 			if( embalmerEffect == null )
 			{
@@ -513,7 +510,7 @@ public class CardStatIndicatorTable : CardStatIndicatorCommon
 			diyuEffect.transform.localPosition = startPos;
 			NextPosition( ref startPos );
 		}
-		else if( Card.Ability != null && CardManager.GetCopyOfCard( Card.CardClass ).Ability != null && cs.canUseAbility == truthy && Card.Ability.TotalResourceCost() - CardManager.GetCopyOfCard( Card.CardClass ).Ability.resourceCost >= 2 )
+		else if( Card.Ability != null && CardManager.GetCopyOfCard( Card.CardClass ).Ability != null && cs.canUseAbility == true && Card.Ability.TotalResourceCost() - CardManager.GetCopyOfCard( Card.CardClass ).Ability.resourceCost >= 2 )
 		{
 			if( bladesEffect == null )
 			{

@@ -475,7 +475,6 @@ public class GridTest : MonoBehaviour
 	private void createGameObjects()
 	{
         Vector3 pos = new Vector3(0, 0, 0);
-        bool temp = true;
         GameObject go = null;
         UIButton b = null;
         
@@ -503,7 +502,7 @@ public class GridTest : MonoBehaviour
 			
 				// Out-of-game cells are still instantiated and measured, then destroyed. Because
 				// pos.x already advanced, the hole keeps its space in the row.
-				if (stats.outOfGame == temp)
+				if (stats.outOfGame == true)
 				{
 					Destroy(go);
 					ifNodes.Remove(iNode);

@@ -1460,14 +1460,12 @@ public class MainGameUIController : MonoBehaviour
 	
 	private void HandleUnitMovedToNode(Creature critter, Node node, Node.NodeOwner prevOwner)
 	{
-		bool checkBoolean = true;
-		
 		// Compares through int casts, so the two enums must keep matching numeric values. Moving
 		// onto a node that was already owned plays no sound.
 		if ((int)critter.Owner == (int)prevOwner)
 			return;
 		
-		if (critter.GetActiveStats().canConquer != checkBoolean)
+		if (critter.GetActiveStats().canConquer != true)
 			return;
 		
 		NodeStats stats = node.GetActiveStats();

@@ -132,7 +132,7 @@ public class QuestsHandler : MonoBehaviour
 		NodeStats nodeStats = target.GetPersistentStats();
 		
 		//true if player deployed a unit on a deploy node
-		if(ownerID == Game.Instance.LocalPlayerID && nodeStats.type.GetValueOrDefault() == NodeStats.NODE_TYPE.DEPLOY && nodeStats.type.HasValue){
+		if(ownerID == Game.Instance.LocalPlayerID && nodeStats.type == NodeStats.NODE_TYPE.DEPLOY){
 			return 1;
 		}else{
 			return 0;
@@ -259,7 +259,7 @@ public class QuestsHandler : MonoBehaviour
 	
 		foreach(Node node in nList){
 			// A node with no controller fails the check, the same as one held by the opponent.
-			if((int?)node.GetActiveStats().controlledBy != (int)Game.Instance.LocalPlayerID || !node.GetActiveStats().controlledBy.HasValue)
+			if((int?)node.GetActiveStats().controlledBy != (int)Game.Instance.LocalPlayerID)
 			{
 				return 0;
 			}
@@ -278,7 +278,7 @@ public class QuestsHandler : MonoBehaviour
 		List<Node> nList = Game.Instance.Grid.GetAllNodesWithCondition(x => (x.GetActiveStats().type == NodeStats.NODE_TYPE.DEPLOY && !x.AI_COPY));
 	
 		foreach(Node node in nList){
-			if((int?)node.GetActiveStats().controlledBy != (int)Game.Instance.LocalPlayerID || !node.GetActiveStats().controlledBy.HasValue)
+			if((int?)node.GetActiveStats().controlledBy != (int)Game.Instance.LocalPlayerID)
 			{
 				return 0;
 			}
@@ -297,10 +297,10 @@ public class QuestsHandler : MonoBehaviour
 	{
 		// Counts only in-game nodes whose outOfGame is explicitly false. Strongholds and AI copies
 		// are excluded; a node with no type still counts.
-		List<Node> nList = Game.Instance.Grid.GetAllNodesWithCondition(x => !x.GetActiveStats().outOfGame.GetValueOrDefault() && x.GetActiveStats().outOfGame.HasValue && (x.GetActiveStats().type != NodeStats.NODE_TYPE.STRONGHOLD || !x.GetActiveStats().type.HasValue) && !x.AI_COPY);
+		List<Node> nList = Game.Instance.Grid.GetAllNodesWithCondition(x => x.GetActiveStats().outOfGame == false && x.GetActiveStats().type != NodeStats.NODE_TYPE.STRONGHOLD && !x.AI_COPY);
 		
 		foreach(Node node in nList){
-			if((int?)node.GetActiveStats().controlledBy != (int)Game.Instance.LocalPlayerID || !node.GetActiveStats().controlledBy.HasValue)
+			if((int?)node.GetActiveStats().controlledBy != (int)Game.Instance.LocalPlayerID)
 			{
 				return 0;
 			}
@@ -312,8 +312,6 @@ public class QuestsHandler : MonoBehaviour
 	
 	public int KillAgainstFastAttack(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
-		// att is always true here; it only serves as the value the flags are compared with.
-		bool att = true;
 		Creature attacker = (Creature)Array.Find(data, x => x is Creature);
 		// The attacker is the first Creature in data and the defender the last. The fight trigger
 		// must pass them in that order.
@@ -325,11 +323,11 @@ public class QuestsHandler : MonoBehaviour
 		
 		//check if local player attacks and if local player won the attack
 		if((
-			  attacker.Owner == Game.Instance.LocalPlayerID && (!attackerStats.actsFirstWhenAttacking.GetValueOrDefault() && attackerStats.actsFirstWhenAttacking.HasValue) && defenderStats.actsFirstWhenDefending.GetValueOrDefault() == att && defenderStats.actsFirstWhenDefending.HasValue && result == FIGHT_RESULT.ATTACKER_WINS
+			  attacker.Owner == Game.Instance.LocalPlayerID && attackerStats.actsFirstWhenAttacking == false && defenderStats.actsFirstWhenDefending == true && result == FIGHT_RESULT.ATTACKER_WINS
 			  )
 			||
 			(
-			 defender.Owner == Game.Instance.LocalPlayerID && (!defenderStats.actsFirstWhenDefending.GetValueOrDefault() && defenderStats.actsFirstWhenDefending.HasValue) && attackerStats.actsFirstWhenAttacking.GetValueOrDefault() == att && attackerStats.actsFirstWhenAttacking.HasValue && result == FIGHT_RESULT.DEFENDER_WINS
+			 defender.Owner == Game.Instance.LocalPlayerID && defenderStats.actsFirstWhenDefending == false && attackerStats.actsFirstWhenAttacking == true && result == FIGHT_RESULT.DEFENDER_WINS
 			)
 		){
 			return 1;
@@ -340,7 +338,6 @@ public class QuestsHandler : MonoBehaviour
 	
 	public int KillWithSlowAttack(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
-		bool att = true;
 		Creature attacker = (Creature)Array.Find(data, x => x is Creature);
 		Creature defender = (Creature)Array.FindLast(data, x => x is Creature);
 		FIGHT_RESULT result = (FIGHT_RESULT)Array.Find(data, x => x is FIGHT_RESULT);
@@ -350,11 +347,11 @@ public class QuestsHandler : MonoBehaviour
 		
 		//check if local player won battle against slow opponent
 		if((
-			attacker.Owner == Game.Instance.LocalPlayerID && (attackerStats.actsLastWhenAttacking.GetValueOrDefault() == att && attackerStats.actsLastWhenAttacking.HasValue) && (!defenderStats.actsLastWhenDefending.GetValueOrDefault() && defenderStats.actsLastWhenDefending.HasValue) && result == FIGHT_RESULT.ATTACKER_WINS
+			attacker.Owner == Game.Instance.LocalPlayerID && attackerStats.actsLastWhenAttacking == true && defenderStats.actsLastWhenDefending == false && result == FIGHT_RESULT.ATTACKER_WINS
 			)
 			||
 			(
-		 	defender.Owner == Game.Instance.LocalPlayerID && (defenderStats.actsLastWhenDefending.GetValueOrDefault() == att && defenderStats.actsLastWhenDefending.HasValue) && (!attackerStats.actsLastWhenAttacking.GetValueOrDefault() && attackerStats.actsLastWhenAttacking.HasValue) && result == FIGHT_RESULT.DEFENDER_WINS
+		 	defender.Owner == Game.Instance.LocalPlayerID && defenderStats.actsLastWhenDefending == true && attackerStats.actsLastWhenAttacking == false && result == FIGHT_RESULT.DEFENDER_WINS
 			)
 		){	
 			return 1;
@@ -648,7 +645,7 @@ public class QuestsHandler : MonoBehaviour
 		
 		// Counts deployment onto any node that is neither a stronghold nor a deploy node,
 		// including nodes with no type.
-		if(ownerID == Game.Instance.LocalPlayerID && (nodeStats.type.GetValueOrDefault() != NodeStats.NODE_TYPE.STRONGHOLD || !nodeStats.type.HasValue) && (nodeStats.type.GetValueOrDefault() != NodeStats.NODE_TYPE.DEPLOY || !nodeStats.type.HasValue)){
+		if(ownerID == Game.Instance.LocalPlayerID && nodeStats.type != NodeStats.NODE_TYPE.STRONGHOLD && nodeStats.type != NodeStats.NODE_TYPE.DEPLOY){
 			return 1;
 		}else{
 			return 0;
@@ -759,7 +756,7 @@ public class QuestsHandler : MonoBehaviour
 			}
 			for(int i = 0; i < variables.nodeList.Count; i++){
 				//remove node thats been captured by the opponent
-				if((int?)variables.nodeList[i].GetActiveStats().controlledBy == (int)Game.OpponentOfPlayerID(Game.Instance.LocalPlayerID) && variables.nodeList[i].GetActiveStats().controlledBy.HasValue)
+				if((int?)variables.nodeList[i].GetActiveStats().controlledBy == (int)Game.OpponentOfPlayerID(Game.Instance.LocalPlayerID))
 				{
 					// A removed node is never re-added, even if the local player retakes it. The
 					// index steps back so the node that moves into its place is checked too.
@@ -780,7 +777,7 @@ public class QuestsHandler : MonoBehaviour
 					foreach(Node node in variables.nodeList)
 					{
 						// A single surviving node still held by the local player is enough.
-						if((int?)node.GetActiveStats().controlledBy == (int)Game.Instance.LocalPlayerID && node.GetActiveStats().controlledBy.HasValue)
+						if((int?)node.GetActiveStats().controlledBy == (int)Game.Instance.LocalPlayerID)
 						{
 							return 1;
 						}
@@ -794,8 +791,6 @@ public class QuestsHandler : MonoBehaviour
 	
 	public int BuffSingleUnit(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
-		bool beneficial = true;
-		
 		//make sure local player turn
 		if(trigger == QuestManager.Triggers.APPLY_CREATURE_EFFECT)
 		{
@@ -813,7 +808,7 @@ public class QuestsHandler : MonoBehaviour
 			{
 				// Counts an effect granting first strike, or one carrying any attack, defense,
 				// stamina, strength or toughness value, positive or negative.
-				if(effect.actsFirstWhenAttacking.GetValueOrDefault() == beneficial && effect.actsFirstWhenAttacking.HasValue || effect.attackBonus.HasValue || effect.defenseBonus.HasValue || effect.stamina.HasValue || effect.strength.HasValue || effect.toughness.HasValue)
+				if(effect.actsFirstWhenAttacking == true || effect.attackBonus.HasValue || effect.defenseBonus.HasValue || effect.stamina.HasValue || effect.strength.HasValue || effect.toughness.HasValue)
 				{
 					variables.creatureList.Add(creature);
 					// Each buff appends the creature again, so this returns how many times this
@@ -853,8 +848,6 @@ public class QuestsHandler : MonoBehaviour
 	
 	public int BuffEnemyUnit(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
-		bool beneficial = true;
-				
 		//do not finish quest if applying effect on opponent turn
 		if(Game.Instance.PlayerIDWithTurn != Game.Instance.LocalPlayerID)
 		{
@@ -867,7 +860,7 @@ public class QuestsHandler : MonoBehaviour
 		{
 			// The same effect filter as BuffSingleUnit, applied to enemy creatures and not
 			// accumulated.
-			if(effect.actsFirstWhenAttacking.GetValueOrDefault() == beneficial && effect.actsFirstWhenAttacking.HasValue || effect.attackBonus.HasValue || effect.defenseBonus.HasValue || effect.stamina.HasValue || effect.strength.HasValue || effect.toughness.HasValue)
+			if(effect.actsFirstWhenAttacking == true || effect.attackBonus.HasValue || effect.defenseBonus.HasValue || effect.stamina.HasValue || effect.strength.HasValue || effect.toughness.HasValue)
 			{
 				return 1;
 			}
@@ -915,11 +908,11 @@ public class QuestsHandler : MonoBehaviour
 			return 0;
 		}
 		
-		List<Node> nList = Game.Instance.Grid.GetAllNodesWithCondition(x => !x.GetActiveStats().outOfGame.GetValueOrDefault() && x.GetActiveStats().outOfGame.HasValue && (x.GetActiveStats().type != NodeStats.NODE_TYPE.STRONGHOLD || !x.GetActiveStats().type.HasValue) && !x.AI_COPY);
+		List<Node> nList = Game.Instance.Grid.GetAllNodesWithCondition(x => x.GetActiveStats().outOfGame == false && x.GetActiveStats().type != NodeStats.NODE_TYPE.STRONGHOLD && !x.AI_COPY);
 		List<Node> localPlayerNodes = new List<Node>();
 		
 		foreach(Node node in nList){
-			if((int?)node.GetActiveStats().controlledBy == (int)Game.Instance.LocalPlayerID && node.GetActiveStats().controlledBy.HasValue)
+			if((int?)node.GetActiveStats().controlledBy == (int)Game.Instance.LocalPlayerID)
 			{
 				localPlayerNodes.Add(node);
 			}
@@ -1023,7 +1016,7 @@ public class QuestsHandler : MonoBehaviour
 		}else{
 			// Exactly 0 resources earns 1; otherwise the remaining amount is returned, and a
 			// missing value gives 0.
-			return Game.Instance.LocalPlayer.PlayerStats.resources.HasValue && Game.Instance.LocalPlayer.PlayerStats.resources.GetValueOrDefault() == 0 ? 1 : Game.Instance.LocalPlayer.PlayerStats.resources.GetValueOrDefault();
+			return Game.Instance.LocalPlayer.PlayerStats.resources == 0 ? 1 : Game.Instance.LocalPlayer.PlayerStats.resources.GetValueOrDefault();
 		}
 	}
 	

@@ -691,8 +691,7 @@ public class Shop : MonoBehaviour
 		// Every product callback checks that the shop is still waiting for its own substate; if
 		// the player backed out or moved elsewhere, a late server reply is ignored instead of
 		// filling the wrong list.
-		if (this.waitingToMoveToState != SUB_STATE.INFLUENCE
-		    || !this.waitingToMoveToState.HasValue)
+		if (this.waitingToMoveToState != SUB_STATE.INFLUENCE)
 		{
 			Debug.Log("waitingToMoveToState != SUB_STATE.INFLUENCE");
 			return;
@@ -738,8 +737,7 @@ public class Shop : MonoBehaviour
 
 	void MoveToBoosterSubstate(string error, BoosterProduct[] products)
 	{
-		if (waitingToMoveToState != SUB_STATE.BOOSTER
-		    || !waitingToMoveToState.HasValue)
+		if (waitingToMoveToState != SUB_STATE.BOOSTER)
 		{
 			return;
 		}
@@ -833,8 +831,7 @@ public class Shop : MonoBehaviour
 
 	void MoveToVoucherSubstate(string error)
 	{
-		if (waitingToMoveToState != SUB_STATE.VOUCHERS
-		    || !waitingToMoveToState.HasValue)
+		if (waitingToMoveToState != SUB_STATE.VOUCHERS)
 		{
 			return;
 		}
@@ -887,8 +884,7 @@ public class Shop : MonoBehaviour
 
 	void MoveToDecksSubstate(string error, List<DeckProduct> products)
 	{
-		if (waitingToMoveToState != SUB_STATE.STARTER_DECKS
-		    || !waitingToMoveToState.HasValue)
+		if (waitingToMoveToState != SUB_STATE.STARTER_DECKS)
 		{
 			return;
 		}
@@ -1049,8 +1045,7 @@ public class Shop : MonoBehaviour
 
 	public void UpdateCardProducts(string error, CardProduct[] products)
 	{
-		if (this.waitingToMoveToState != SUB_STATE.HERO_SHOP
-		    || !this.waitingToMoveToState.HasValue)
+		if (this.waitingToMoveToState != SUB_STATE.HERO_SHOP)
 		{
 			return;
 		}
@@ -1074,8 +1069,7 @@ public class Shop : MonoBehaviour
 
 	void MoveToCardShopHeroesSubstate(string error, CardProduct[] products)
 	{
-		if (waitingToMoveToState != SUB_STATE.HERO_SHOP
-		    || !waitingToMoveToState.HasValue)
+		if (waitingToMoveToState != SUB_STATE.HERO_SHOP)
 		{
 			return;
 		}
@@ -1161,8 +1155,7 @@ public class Shop : MonoBehaviour
 	
 	void MoveToCardShopMyCollectionSubstate(string error, VendorPrices prices)
 	{
-		if (this.waitingToMoveToState != SUB_STATE.MY_COLLECTION
-		    || !this.waitingToMoveToState.HasValue)
+		if (this.waitingToMoveToState != SUB_STATE.MY_COLLECTION)
 		{
 			return;
 		}
@@ -1465,8 +1458,7 @@ public class Shop : MonoBehaviour
 
 		// Store inventory results are dropped unless the influence screen is still waiting, so an
 		// inventory query from elsewhere does not add items.
-		if (this.waitingToMoveToState != SUB_STATE.INFLUENCE
-		    || !this.waitingToMoveToState.HasValue)
+		if (this.waitingToMoveToState != SUB_STATE.INFLUENCE)
 		{
 			return;
 		}

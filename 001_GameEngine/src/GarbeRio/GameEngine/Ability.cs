@@ -418,10 +418,9 @@ namespace GarbeRio.GameEngine
                 {
                     NodeStats ns = n.GetActiveStats();
 
-                    // Same rule as the node filter: the null check keeps uncontrolled nodes, read
-                    // as the default enum value, from counting as friendly. Only NORMAL nodes are
-                    // kept.
-                    if((int)ns.controlledBy.GetValueOrDefault() == (int)targetPlayer.Value && ns.controlledBy != null)
+                    // Same rule as the node filter: uncontrolled nodes never count as friendly.
+                    // Only NORMAL nodes are kept.
+                    if((int?)ns.controlledBy == (int)targetPlayer.Value)
                     {
                         if(ns.type != null && ns.type == NodeStats.NODE_TYPE.NORMAL)
                             targetNodes.Add(n);
@@ -651,11 +650,8 @@ namespace GarbeRio.GameEngine
 
                 if(targetPlayer != null)
                 {
-                    // The explicit null check is needed because GetValueOrDefault turns an
-                    // uncontrolled node into the enum's default value, which could equal
-                    // targetPlayer. Uncontrolled nodes are always dropped when a player filter
-                    // applies.
-                    if((int)nodeStat.controlledBy.GetValueOrDefault() != (int)targetPlayer.Value || nodeStat.controlledBy == null)
+                    // Uncontrolled nodes are always dropped when a player filter applies.
+                    if((int?)nodeStat.controlledBy != (int)targetPlayer.Value)
                     {
                         targetNodes.RemoveAt(i);
                     }

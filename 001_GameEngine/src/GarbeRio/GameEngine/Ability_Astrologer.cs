@@ -31,7 +31,7 @@ namespace GarbeRio.GameEngine
         {
             Player p = card.Game.PlayerWithID(card.Owner);
 
-            if (trigger == GameConstants.Trigger.DEPLOYED && trigger != null)
+            if (trigger == GameConstants.Trigger.DEPLOYED)
             {
                 // An empty deck stops the deploy phase, and the trigger stays on DEPLOYED.
                 if (p.DeckSize == 0)
@@ -49,7 +49,7 @@ namespace GarbeRio.GameEngine
                 p.MoveCardFromDeckToGraveyard();
                 return true;
             }
-            else if (!(trigger == GameConstants.Trigger.P1_DISCARDED && trigger != null) && !(trigger == GameConstants.Trigger.P2_DISCARDED && trigger != null))
+            else if (trigger != GameConstants.Trigger.P1_DISCARDED && trigger != GameConstants.Trigger.P2_DISCARDED)
             {
                 return false;
             }

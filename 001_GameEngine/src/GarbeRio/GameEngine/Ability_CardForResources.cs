@@ -25,7 +25,7 @@ namespace GarbeRio.GameEngine
         /// </summary>
         public override bool ActivatePlayerAbility()
         {
-            if (trigger == GameConstants.Trigger.BEFORE_PRIMARY_ABILITY_USED && trigger != null)
+            if (trigger == GameConstants.Trigger.BEFORE_PRIMARY_ABILITY_USED)
             {
                 trigger = GameConstants.Trigger.P1_DISCARDED;
 

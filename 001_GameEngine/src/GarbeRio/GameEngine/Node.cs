@@ -330,9 +330,8 @@ namespace GarbeRio.GameEngine
         {
             NodeOwner? nodeOwner = Customization.NodeOwner(this);
 
-            // Neutral or ownerless nodes pay nothing. The null check comes after the comparison,
-            // but a null owner already fails that comparison.
-            if ((NodeOwner)player.PlayerID != nodeOwner || !nodeOwner.HasValue)
+            // Neutral or ownerless nodes pay nothing.
+            if ((NodeOwner)player.PlayerID != nodeOwner)
             {
                 return;
             }
