@@ -50,7 +50,7 @@ public class HandTouchManager : MonoBehaviour {
 		
 		// The pool holds exactly eight highlights; the layout indexes it by card, so more than
 		// eight highlighted cards would run past the end.
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < GameConstants.MAX_HAND_SIZE; i++)
 		{
 			targetingHighlights.Add(Instantiate(targetingHighlightPrefab) as GameObject);
 			targetingHighlights[i].active = false;

@@ -295,7 +295,7 @@ public class MainGameUIController : MonoBehaviour
 			}
 			
 			// check if player is idle for >90s
-			float idleTimeLeft = 90 - (float)timeSinceLastAction.TotalSeconds;
+			float idleTimeLeft = GameConstants.IDLE_TIME_LIMIT - (float)timeSinceLastAction.TotalSeconds;
 			float turnTimeLeft = GameConstants.TURN_TIME_LIMIT - (float)timeSinceTurnStart.TotalSeconds;
 			
 			bool timedOut = false;
@@ -307,7 +307,7 @@ public class MainGameUIController : MonoBehaviour
 			if (idleTimeLeft < turnTimeLeft)
 			{
 				timeLeft = idleTimeLeft;
-				warningMargin = 11f;
+				warningMargin = GameConstants.IDLE_TIME_LIMIT_WARNING_START;
 				warningText = Translations.GetString(Translations.ID.Message_TimerWarning_Idle_LocalPlayer)+" ";
 				
 				timeOutview.UpdateTimeLeft(timeLeft);
@@ -328,7 +328,7 @@ public class MainGameUIController : MonoBehaviour
 			{
 				timeOutview.Hide();
 				timeLeft = turnTimeLeft;
-				warningMargin = 20f;
+				warningMargin = GameConstants.TURN_TIME_LIMIT_WARNING_START;
 				warningText = Translations.GetString(Translations.ID.Message_TimerWarning_Turn_LocalPlayer)+" ";
 			}
 			

@@ -219,7 +219,7 @@ public class QuestsHandler : MonoBehaviour
 		
 		bool won = (bool)Array.Find(data, x => x is bool);	
 		//check local player won.  if opponent is level 150 then also give quest
-		if(!won || (localData.level >= otherData.level && (localData.level != 150 || otherData.level != 150))){
+		if(!won || (localData.level >= otherData.level && (localData.level != SPConfig.SP_MAX_LEVEL || otherData.level != SPConfig.SP_MAX_LEVEL))){
 			return 0;
 		}else{
 			return 1;

@@ -1678,7 +1678,7 @@ public class Shop : MonoBehaviour
 
 		// Owning 3 or more copies asks for confirmation before buying another, but purchase is
 		// still allowed.
-		if (count >= 3)
+		if (count >= GameConstants.MAX_NUMBER_OF_SAME_CARD_IN_DECK)
 		{
 			SimplePopup popup = SimplePopup._PopupSmall();
 			popup.Initialize(this.ConfirmPurchaseCard, string.Empty,
@@ -1854,9 +1854,9 @@ public class Shop : MonoBehaviour
 		{
 			popup.Initialize(string.Empty, Translations.GetString(FieldTranslations.AlreadyElite ), true, -49f);
 		}
-		else if (count >= 10)
+		else if (count >= GameConstants.CARDS_FOR_ELITE)
 		{
-			string str = Translations.GetString(FieldTranslations.ConfirmEliteConvertion, new object[] { 10 } );
+			string str = Translations.GetString(FieldTranslations.ConfirmEliteConvertion, new object[] { GameConstants.CARDS_FOR_ELITE } );
 			popup.Initialize(this.ConfirmConvertCardToElite, Translations.GetString(FieldTranslations.WaitBecomingElite),
 				             str, true, -49f, true,
 				Translations.GetString(FieldTranslations.YesText ), true,
@@ -1923,7 +1923,7 @@ public class Shop : MonoBehaviour
 		{
 			zoomView.Dismiss();
 		}
-		else if (count < 10)
+		else if (count < GameConstants.CARDS_FOR_ELITE)
 		{
 			ConvertButtonStateChangedEvent(false);
 		}

@@ -461,7 +461,7 @@ public class SinglePlayerGame
         {
             return 5;
         }
-        else if(enemyLevel >= 41 && enemyLevel <= 150)
+        else if(enemyLevel >= 41 && enemyLevel <= SPConfig.SP_MAX_LEVEL)
         {
             return 5;
         }

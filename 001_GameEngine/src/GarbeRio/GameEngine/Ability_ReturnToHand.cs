@@ -31,7 +31,7 @@ namespace GarbeRio.GameEngine
                 BeforeAbilityActivation(targetObjects);
 
                 // At a hand size of exactly 8 the card is not returned.
-                if (player.HandSize != 8)
+                if (player.HandSize != GameConstants.MAX_HAND_SIZE)
                 {
                     // The card is put into the deck and drawn at once, which moves it into the
                     // hand.

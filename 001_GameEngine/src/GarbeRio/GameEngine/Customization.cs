@@ -1240,7 +1240,7 @@ namespace GarbeRio.GameEngine
 				return false;
 			}
 			// Drawing from the discard pile is blocked once the hand holds 8 cards.
-			if (target.HandSize >= 8)
+			if (target.HandSize >= GameConstants.MAX_HAND_SIZE)
 			{
 				return false;
 			}

@@ -352,7 +352,7 @@ namespace GarbeRio.GameEngine
 
 			// The hand is capped at 8 cards. With an empty deck or a full hand, nothing moves but
 			// the count event still fires.
-			if(deck.cards.Count > 0 && handCards.cards.Count < 8)
+			if(deck.cards.Count > 0 && handCards.cards.Count < GameConstants.MAX_HAND_SIZE)
 			{
 				card = deck.cards[0];
 				deck.cards.RemoveAt (0);
@@ -491,7 +491,7 @@ namespace GarbeRio.GameEngine
 		{
 			// Limited to the 8-card hand. The copy returned by ResetCardToOriginalState is what
 			// goes into the hand.
-			if(graveyard.cards.Contains (card) && handCards.cards.Count < 8)
+			if(graveyard.cards.Contains (card) && handCards.cards.Count < GameConstants.MAX_HAND_SIZE)
 			{
 				card.Revived ();
 				graveyard.cards.Remove (card);

@@ -35,7 +35,7 @@ namespace GarbeRio.GameEngine
 		{
 			// Uses the tracked hand count for the 8-card cap. handCount goes up even if the base
 			// call moved nothing.
-			if(handCount < 8)
+			if(handCount < GameConstants.MAX_HAND_SIZE)
 			{
 				base.MoveCardFromGraveyardToHand();
 				handCount++;
@@ -45,7 +45,7 @@ namespace GarbeRio.GameEngine
 
 		public override void MoveCardFromDeckToHand (bool normalDraw = true)
 		{
-			if(handCount < 8 && deckCount > 0)
+			if(handCount < GameConstants.MAX_HAND_SIZE && deckCount > 0)
 			{
 				// When a transmitter blocks the draw, the base call returns early too, so the
 				// counts are left as they were.
