@@ -14,9 +14,8 @@ public static class JalririaRandom
     public static int Range(int min, int max)
     {
         // System.Random is not thread-safe, so every call has to hold the lock.
-        lock (random) { // synchronize
-            int randomNumber = random.Next(min, max);
-            return randomNumber;
+        lock (random) {
+            return random.Next(min, max);
         }
     }
 }

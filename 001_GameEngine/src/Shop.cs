@@ -636,9 +636,7 @@ public class Shop : MonoBehaviour
 	
 	List<string> GetWebStoreParameters()
 	{
-		List<string> retVal = new List<string>();
-		
-		return retVal;
+		return new List<string>();
 	}
 	
 	public void OpenWebStore()

@@ -215,9 +215,7 @@ namespace GarbeRio.GameEngine
 		/// </summary>
 		public int TotalResourceCost()
 		{
-			int totalCost = resourceCost + increaseResourceCost;
-
-			return totalCost;
+			return resourceCost + increaseResourceCost;
 		}
 
 		/// <summary>
@@ -955,9 +953,7 @@ namespace GarbeRio.GameEngine
         /// </summary>
         public virtual object Clone()
         {
-            Ability a = new Ability(this);
-
-            return a;
+            return new Ability(this);
         }
 
 		/// <summary>

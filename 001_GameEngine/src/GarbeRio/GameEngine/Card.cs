@@ -570,8 +570,7 @@ namespace GarbeRio.GameEngine
             {
                 return this;
             }
-            Card card = CardManager.GetCopyOfCard(game, OriginalCardClass, CardID, OriginalOwner);
-            return card;
+            return CardManager.GetCopyOfCard(game, OriginalCardClass, CardID, OriginalOwner);
         }
 
         public override string ToString()

@@ -309,8 +309,7 @@ namespace GarbeRio.GameEngine {
 				NotInitializedError();
 
 			Card card = cardTable[cardClass];
-			Card copy = card.Clone() as Card;
-			return copy;
+			return card.Clone() as Card;
 		}
 
 		public static Card GetCopyOfCard(Game game, int cardClass) {

@@ -608,9 +608,7 @@ namespace GarbeRio.GameEngine {
         }
 
         public override string ToString() {
-            string output = string.Empty;
-
-            return output;
+            return string.Empty;
         }
     }
 }

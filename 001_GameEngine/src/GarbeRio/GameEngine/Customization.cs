@@ -1080,8 +1080,7 @@ namespace GarbeRio.GameEngine
 			// onlyCheckIfCanDeploy is set.
 			pEffect.pEffect = new PlayerStats(-cost, 0);
 			
-			bool result = game.PlayerWithID(player).ApplyPlayerEffect(pEffect, critter, onlyCheckIfCanDeploy);
-			return result;
+			return game.PlayerWithID(player).ApplyPlayerEffect(pEffect, critter, onlyCheckIfCanDeploy);
 		}
 		
 		//identify if player can play a creature adjacent to any friendly, not just districts
@@ -1180,8 +1179,7 @@ namespace GarbeRio.GameEngine
 		{
 			PlayerEffect pEffect = CreateResourceChange(-resources, -domination);
 
-			bool result = game.PlayerWithID(playerID).ApplyPlayerEffect(pEffect, null, true);
-			return result;
+			return game.PlayerWithID(playerID).ApplyPlayerEffect(pEffect, null, true);
 		}
 
 		public static bool CanRemoveCardsFromDiscard(Card card)
@@ -1505,8 +1503,7 @@ namespace GarbeRio.GameEngine
 			// is checked in CanActivateAbility.
 			spell.Ability.resourceCost = cost;
 
-			bool result = CanActivateAbility(game, playerID, spell);
-			return result;
+			return CanActivateAbility(game, playerID, spell);
 		}
 
 		//return false if this costs too much...
@@ -1524,8 +1521,7 @@ namespace GarbeRio.GameEngine
 				pEffect.pEffect.resources = 0;
 			}
 			
-			bool result = game.PlayerWithID(playerID).ApplyPlayerEffect(pEffect, card);
-			return result;
+			return game.PlayerWithID(playerID).ApplyPlayerEffect(pEffect, card);
 		}
 
 		/// /////////// /// /// /// /// /// /// /// ///
