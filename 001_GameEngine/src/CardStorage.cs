@@ -44,7 +44,7 @@ public class CardStorage
 	/// </summary>
 	public void DownloadCardsFromServer(DelegateResult done)
 	{
-		MessageCreator._GetUserInfoAndCards((error, userInfo, pool, deckList, a, b, c, d, e, f, g, h, i, j, k) =>
+		MessageCreator._GetUserInfoAndCards((error, userInfo, pool, deckList, _, _, _, _, _, _, _, _, _, _, _) =>
 		{
 			if (error == null)
 				InitializeCards(pool, deckList);

@@ -13,7 +13,7 @@ public class LanguageMenuHandler : MonoBehaviour
     private SpriteText _sceneSubTitle;
     [SerializeField]
     private Transform _buttonLocationHelper;
-    private int _button;
+    private int _column;
     private int _row;
     [SerializeField]
     private int _buttonsOnSameRow = 3;
@@ -23,10 +23,9 @@ public class LanguageMenuHandler : MonoBehaviour
     private void Start()
     {
         UpdateLanguageIndicator();
-        foreach (UnityEngine.Object obj in Resources.LoadAll("Translations", typeof(TextAsset)))
+        foreach (TextAsset asset in Resources.LoadAll("Translations", typeof(TextAsset)))
         {
-            TextAsset temp = (TextAsset)obj;
-            CreateButton(temp.name);
+            CreateButton(asset.name);
         }
     }
 
@@ -43,9 +42,9 @@ public class LanguageMenuHandler : MonoBehaviour
     {
         _sceneSubTitle.Text = Translations.EnumToLanguage(Translations.CurrentLanguage);
         _sceneTitle.SetString();
-        foreach (MenuHeader a in FindObjectsOfType<MenuHeader>())
+        foreach (MenuHeader header in FindObjectsOfType<MenuHeader>())
         {
-            a.UpdateFonts();
+            header.UpdateFonts();
         }
     }
 
@@ -58,24 +57,24 @@ public class LanguageMenuHandler : MonoBehaviour
             return;
         }
 
-        GameObject a = Instantiate(buttonPrefab) as GameObject;
-        a.name = language;
-        LanguageButton b = a.GetComponent<LanguageButton>();
+        GameObject buttonObject = Instantiate(buttonPrefab) as GameObject;
+        buttonObject.name = language;
+        LanguageButton button = buttonObject.GetComponent<LanguageButton>();
         // The asset name must match a Languages enum member, or Enum.Parse throws.
-        b.Text = Translations.EnumToLanguage((Languages)Enum.Parse(typeof(Languages), language));
-        b.Button.AddValueChangedDelegate(new EZValueChangedDelegate(ChangeLanguage));
-        a.transform.parent = transform;
-        Vector3 c = new Vector3(0f, 0f, 0f);
-        c.y = _buttonLocationHelper.localPosition.y - _row * _buttonPadding;
+        button.Text = Translations.EnumToLanguage((Languages)Enum.Parse(typeof(Languages), language));
+        button.Button.AddValueChangedDelegate(new EZValueChangedDelegate(ChangeLanguage));
+        buttonObject.transform.parent = transform;
+        Vector3 position = new Vector3(0f, 0f, 0f);
+        position.y = _buttonLocationHelper.localPosition.y - _row * _buttonPadding;
         // Rows are centred on the middle slot. With 3 per row and padding 25, x runs -25, 0, 25;
         // the integer division means an even count sits off-centre.
-        c.x = -_buttonPadding * (_buttonsOnSameRow / 2) + _button * _buttonPadding;
-        a.transform.localPosition = c;
-        _button++;
+        position.x = -_buttonPadding * (_buttonsOnSameRow / 2) + _column * _buttonPadding;
+        buttonObject.transform.localPosition = position;
+        _column++;
         // Wrap to the next row after the last slot, and each row moves down by one padding step.
-        if (_button == _buttonsOnSameRow)
+        if (_column == _buttonsOnSameRow)
         {
-            _button = 0;
+            _column = 0;
             _row++;
         }
     }

@@ -51,10 +51,10 @@ public class QuestsHandler : MonoBehaviour
 	{
 		// Only the first Game and the first bool in data are read here.
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		//check if player on winning team and make sure winning a spawn match and not light match
-		if (!isW || !SinglePlayerGame.gameStarted) {
+		if (!won || !SinglePlayerGame.gameStarted) {
 			return 0;
 		} else {
 			return 1;
@@ -79,10 +79,10 @@ public class QuestsHandler : MonoBehaviour
 	public int WinOnlineMatch(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		//check if player on winning team and make sure winning a spawn match and not landraider match
-		if (!isW || (matchGame.Type != Game.GameType.REMOTE && (matchGame.Type != Game.GameType.LOCAL_AI || SinglePlayerGame.gameStarted))) {
+		if (!won || (matchGame.Type != Game.GameType.REMOTE && (matchGame.Type != Game.GameType.LOCAL_AI || SinglePlayerGame.gameStarted))) {
 			return 0;
 		} else {
 			return 1;
@@ -549,10 +549,10 @@ public class QuestsHandler : MonoBehaviour
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
 		Game.VictoryType victoryType = (Game.VictoryType)Array.Find(data, x => x is Game.VictoryType);
 		
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		//make sure not winning spawn match and forfeits
-		if(!isW || matchGame.Type == Game.GameType.TUTORIAL || victoryType != Game.VictoryType.Domination){
+		if(!won || matchGame.Type == Game.GameType.TUTORIAL || victoryType != Game.VictoryType.Domination){
 			return 0;
 		}else{
 			return 1;
@@ -1081,11 +1081,11 @@ public class QuestsHandler : MonoBehaviour
 	{
  
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		// Each hero here is matched by either of two factions; the same faction can appear in
 		// several of these quests.
-		if(!isW || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.ALCHEMISTS && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.DOMINION))
+		if(!won || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.ALCHEMISTS && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.DOMINION))
 		{
 			return 0;
 		}else{
@@ -1097,9 +1097,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		 
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.MYSTICS && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.PRIMAL))
+		if(!won || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.MYSTICS && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.PRIMAL))
 		{
 			return 0;
 		}else{
@@ -1111,9 +1111,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		 
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.COVENANT && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.PRIMAL))
+		if(!won || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.COVENANT && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.PRIMAL))
 		{
 			return 0;
 		}else{
@@ -1125,9 +1125,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		 
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.UBERMEN && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.DOMINION))
+		if(!won || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.UBERMEN && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.DOMINION))
 		{
 			return 0;
 		}else{
@@ -1139,9 +1139,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.OSIRIS && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.NETHER))
+		if(!won || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.OSIRIS && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.NETHER))
 		{
 			return 0;
 		}else{
@@ -1153,9 +1153,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		 
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.DRAGON && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.NETHER))
+		if(!won || (matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.DRAGON && matchGame.LocalPlayer.HeroCard.Faction != GameConstants.Faction.NETHER))
 		{
 			return 0;
 		}else{
@@ -1167,10 +1167,10 @@ public class QuestsHandler : MonoBehaviour
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
 		
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
 		// From here on, heroes are matched by exact CardClass rather than by faction.
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 47)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 47)
 		{
 			return 0;
 		}else{
@@ -1181,9 +1181,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithFulcanelli(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 50)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 50)
 		{
 			return 0;
 		}else{
@@ -1194,9 +1194,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithKarlMariaViligut(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 65)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 65)
 		{
 			return 0;
 		}else{
@@ -1207,9 +1207,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithTarnhari(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 79)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 79)
 		{
 			return 0;
 		}else{
@@ -1220,9 +1220,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithMiguelRosenau(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 102)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 102)
 		{
 			return 0;
 		}else{
@@ -1234,9 +1234,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
 		
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 2)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 2)
 		{
 			return 0;
 		}else{
@@ -1248,9 +1248,9 @@ public class QuestsHandler : MonoBehaviour
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
 		
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 13)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 13)
 		{
 			return 0;
 		}else{
@@ -1261,9 +1261,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithMorganaLeFay(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 62)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 62)
 		{
 			return 0;
 		}else{
@@ -1274,9 +1274,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithQueenMab(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 92)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 92)
 		{
 			return 0;
 		}else{
@@ -1287,9 +1287,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithBorisKane(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 101)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 101)
 		{
 			return 0;
 		}else{
@@ -1300,9 +1300,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithAlistairCrowley(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 141)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 141)
 		{
 			return 0;
 		}else{
@@ -1313,9 +1313,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithImhotep(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 151)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 151)
 		{
 			return 0;
 		}else{
@@ -1326,9 +1326,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithElderZhangGuo(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 142)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 142)
 		{
 			return 0;
 		}else{
@@ -1339,9 +1339,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithMasterYuMing(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 152)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 152)
 		{
 			return 0;
 		}else{
@@ -1352,9 +1352,9 @@ public class QuestsHandler : MonoBehaviour
 	public int WinMatchesWithSamuelOng(QuestManager.Triggers trigger, QuestManager.QuestVariables variables,params object[] data)
 	{
 		Game matchGame = (Game)Array.Find(data, x => x is Game);
-		bool isW = (bool)Array.Find(data, x => x is bool);
+		bool won = (bool)Array.Find(data, x => x is bool);
 		
-		if(!isW || matchGame.LocalPlayer.HeroCard.CardClass != 153)
+		if(!won || matchGame.LocalPlayer.HeroCard.CardClass != 153)
 		{
 			return 0;
 		}else{

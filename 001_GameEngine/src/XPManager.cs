@@ -78,7 +78,7 @@ public class XPManager
 	public IEnumerator Refresh()
 	{
 		waitingForRewardResults = true;
-		MessageCreator._GetUserInfoAndCards((error, userInfo, pool, decks, a, b, c, d, e, rewards, f, g, h, i, j) =>
+		MessageCreator._GetUserInfoAndCards((error, userInfo, pool, decks, _, _, _, _, _, rewards, _, _, _, _, _) =>
 		{
 			if (error == null)
 			{

@@ -30,8 +30,8 @@ namespace GarbeRio.GameEngine
             }
 
             // The amount copied comes from this card's own damageTaken, not from the target.
-            Creature targetCard = card as Creature;
-            int? dmgTaken = targetCard.GetActiveStats().damageTaken;
+            Creature attacker = card as Creature;
+            int? dmgTaken = attacker.GetActiveStats().damageTaken;
             cEffect.effect.damageTaken = dmgTaken;
             base.ActivateCreatureAbility(targetObjects);
             return true;
