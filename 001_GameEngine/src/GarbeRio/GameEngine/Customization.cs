@@ -88,8 +88,6 @@ namespace GarbeRio.GameEngine
 		public static FIGHT_RESULT CheckFightResult(Creature attacker, Creature defender, out FightEventHelper attackerDamage, out FightEventHelper defenderDamage, bool accountForToughness,
 			bool attackerTakesDamage = true, bool defenderTakesDamage = true)
 		{
-			bool dummy = true;
-			
 			CreatureStats dStats = defender.GetActiveStats();
 			CreatureStats aStats = attacker.GetActiveStats();
 			
@@ -103,7 +101,7 @@ namespace GarbeRio.GameEngine
 			FightEventHelper defenderDamageWithToughness = new FightEventHelper();
 			FightEventHelper attackerDamageWithToughness = new FightEventHelper();
 			//quick
-			if (aStats.actsFirstWhenAttacking == dummy)
+			if (aStats.actsFirstWhenAttacking == true)
 			{
 				// Quick strikes are resolved before any other step. Once the attacker strikes
 				// quick, defenderSuppliesDamage is set so the attacker does not strike again at
@@ -116,7 +114,7 @@ namespace GarbeRio.GameEngine
 			// done, for example because the attacker takes no damage.
 			if (!attackerSuppliesDamage)
 			{
-				if (dStats.actsFirstWhenDefending == dummy)
+				if (dStats.actsFirstWhenDefending == true)
 				{
 					attackerDamageWithToughness.quick = (attackerDamage.quick = dStats.StrikePower()) - (aStats.toughness ?? 0);
 					attackerSuppliesDamage = true;
@@ -140,14 +138,14 @@ namespace GarbeRio.GameEngine
 			//slow
 			if (!defenderSuppliesDamage)
 			{
-				if (aStats.actsLastWhenAttacking == dummy)
+				if (aStats.actsLastWhenAttacking == true)
 				{
 					defenderDamageWithToughness.slow = (defenderDamage.slow = aStats.StrikePower()) - (dStats.toughness ?? 0);
 				}
 			}
 			if (!attackerSuppliesDamage)
 			{
-				if (dStats.actsLastWhenDefending == dummy)
+				if (dStats.actsLastWhenDefending == true)
 				{
 					attackerDamageWithToughness.slow = (attackerDamage.slow = dStats.StrikePower()) - (aStats.toughness ?? 0);
 				}
@@ -176,8 +174,6 @@ namespace GarbeRio.GameEngine
 		
 		private static FIGHT_RESULT CheckForFightWinner(CreatureStats attacker, CreatureStats defender, ref FightEventHelper attackerDamage, ref FightEventHelper defenderDamage, ref FightEventHelper attackerDamageWT, ref FightEventHelper defenderDamageWT)
 		{
-			bool dummy = true;
-			
 			FIGHT_RESULT result;
 			// Health is strength plus stamina minus damage already taken, with missing stats
 			// counted as 0. For example, 3 + 2 - 1 gives 4.
@@ -224,11 +220,11 @@ namespace GarbeRio.GameEngine
 			
 			// alwaysDestroys overrides health after all stages are counted, so a unit hit by it
 			// loses even if it had health left. If both units have it, the result is TIE.
-			if (attacker.alwaysDestroys == dummy)
+			if (attacker.alwaysDestroys == true)
 			{
 				defenderHealth = 0;
 			}
-			if (defender.alwaysDestroys == dummy)
+			if (defender.alwaysDestroys == true)
 			{
 				attackerHealth = 0;
 			}
@@ -263,8 +259,6 @@ namespace GarbeRio.GameEngine
 		
 		public static void ApplyFightEffects(Creature attacker, Creature defender, FightEventHelper attackerDamage, FightEventHelper defenderDamage)
 		{
-			bool dummy = true;
-			
 			/***** NOTE: This function isn't setup to use irregular damage distribution *****/
 
 			//deal damage
@@ -284,12 +278,12 @@ namespace GarbeRio.GameEngine
 			defender.HostNode.NeedsUpdate = true;
 
 			//apply always destroys
-			if (attacker.GetActiveStats().alwaysDestroys == dummy)
+			if (attacker.GetActiveStats().alwaysDestroys == true)
 			{
 				defender.Trigger(GameConstants.Trigger.AFTER_FIGHT);
 				defender.Destroyed();
 			}
-			if (defender.GetActiveStats().alwaysDestroys == dummy)
+			if (defender.GetActiveStats().alwaysDestroys == true)
 			{
 				attacker.Trigger(GameConstants.Trigger.AFTER_FIGHT);
 				attacker.Destroyed();
@@ -321,20 +315,16 @@ namespace GarbeRio.GameEngine
 
 		public static bool IsNodeInGame(Node node)
 		{
-			bool dummy = true;
-			
 			NodeStats nodeStats = node.GetActiveStats();
-			return (nodeStats.outOfGame != dummy);
+			return (nodeStats.outOfGame != true);
 		}
 
 		public static bool IsPermanentDeploymentLocation(Node node)
 		{
-			bool dummy = true;
-			
 			NodeStats nodeStats = node.GetPersistentStats();
 			// The persistent stats are read here, so temporary active-stat effects do not change
 			// whether a node counts as a permanent deployment point.
-			return (nodeStats.deployableForOwner == dummy);
+			return (nodeStats.deployableForOwner == true);
 		}
 
 		public static bool CanDeployToAnyNode(Game game, Player.PLAYER_ID player, Creature critter)
@@ -372,7 +362,6 @@ namespace GarbeRio.GameEngine
 		public enum DEPLOYABLE_REASON { NONE = 0, DEPLOYMENT_POINT = 1, DEPLOYMENT_STYLE = 2, DEPLOYMENT_EFFECT = 4, DEPLOYMENT_MODE = 8 };
 		public static bool CanDeployToNode(Player.PLAYER_ID player, Creature critter, Node toNode, out DEPLOYABLE_REASON reason)
 		{
-			bool dummy = true;
 			bool goodDistrict = false;
 			reason = DEPLOYABLE_REASON.NONE;
 
@@ -382,13 +371,13 @@ namespace GarbeRio.GameEngine
 				return false;
 
 			NodeStats nodeStats = toNode.GetActiveStats();
-			if ((player == Player.PLAYER_ID.P1) && (nodeStats.deployableForP1 == dummy))
+			if ((player == Player.PLAYER_ID.P1) && (nodeStats.deployableForP1 == true))
 			{
 				//if it is either for P1 *or* P2, then ok
 				goodDistrict = true;
 				reason |= DEPLOYABLE_REASON.DEPLOYMENT_EFFECT;
 			}
-			if ((player == Player.PLAYER_ID.P2) && (nodeStats.deployableForP2 == dummy))
+			if ((player == Player.PLAYER_ID.P2) && (nodeStats.deployableForP2 == true))
 			{
 				goodDistrict = true;
 				reason |= DEPLOYABLE_REASON.DEPLOYMENT_EFFECT;
@@ -397,12 +386,12 @@ namespace GarbeRio.GameEngine
 			// The exhausting owner flag takes priority over plain deployableForOwner. In that case
 			// the reason is DEPLOYMENT_EFFECT, not DEPLOYMENT_POINT, and that affects cost in
 			// PlayerDeploysCreature.
-			if ((nodeStats.deployableForOwnerButExhausts == dummy) && ((Node.NodeOwner)player == Customization.NodeOwner(toNode)))
+			if ((nodeStats.deployableForOwnerButExhausts == true) && ((Node.NodeOwner)player == Customization.NodeOwner(toNode)))
 			{
 				goodDistrict = true;
 				reason |= DEPLOYABLE_REASON.DEPLOYMENT_EFFECT;
 			}
-			else if ((nodeStats.deployableForOwner == dummy) && ((Node.NodeOwner)player == Customization.NodeOwner(toNode)))
+			else if ((nodeStats.deployableForOwner == true) && ((Node.NodeOwner)player == Customization.NodeOwner(toNode)))
 			{
 				goodDistrict = true;
 				reason |= DEPLOYABLE_REASON.DEPLOYMENT_POINT;
@@ -414,7 +403,7 @@ namespace GarbeRio.GameEngine
 				foreach (Node node in adjacentNodes)
 				{
 					NodeStats adjacentStats = node.GetActiveStats();
-					if ((adjacentStats.deployableForOwner == dummy) && ((Node.NodeOwner)player == Customization.NodeOwner(node)))
+					if ((adjacentStats.deployableForOwner == true) && ((Node.NodeOwner)player == Customization.NodeOwner(node)))
 					{
 						goodDistrict = true;
 						reason |= DEPLOYABLE_REASON.DEPLOYMENT_STYLE;
@@ -492,11 +481,11 @@ namespace GarbeRio.GameEngine
 			if (pStats.nonOptionalDeployment != null && 
 				pStats.nonOptionalDeployment > 0)
 			{
-				if (nodeStats.deployableForOwnerButExhausts != dummy ||
+				if (nodeStats.deployableForOwnerButExhausts != true ||
 					(Node.NodeOwner)player != Customization.NodeOwner(toNode))
 				{
-					if ((nodeStats.deployableForP1 != dummy || player != Player.PLAYER_ID.P1) &&
-					    (nodeStats.deployableForP2 != dummy || player != Player.PLAYER_ID.P2))
+					if ((nodeStats.deployableForP1 != true || player != Player.PLAYER_ID.P1) &&
+					    (nodeStats.deployableForP2 != true || player != Player.PLAYER_ID.P2))
 					{
 						goodDistrict = false;
 					}
@@ -556,20 +545,18 @@ namespace GarbeRio.GameEngine
 
 		public static bool CanEnterNode(Creature critter, Node node)
 		{
-			bool dummy = true;
-			
 			if (critter == null)
 				return false;
 			CreatureStats critStats = critter.GetActiveStats();
 			int dist;
 
-			if (node.GetActiveStats().inactive == dummy)
+			if (node.GetActiveStats().inactive == true)
 				return false;
 			// A unit needs at least one unused movement point. For example, 2 points with 2 used
 			// gives 0, so it cannot move.
 			if ((critStats.movementPoints - critStats.movementPointsUsed) < 1)
 				return false;
-			if (critStats.exhausted == dummy)
+			if (critStats.exhausted == true)
 			{
 				return false;
 			}
@@ -610,7 +597,7 @@ namespace GarbeRio.GameEngine
 
 			// A unit forced to attack adjacent enemies may only move onto an enemy, or move
 			// somewhere when no other adjacent node holds an enemy.
-			if ((critStats.mustAttackAdjacentEnemy == dummy) && (!HasNoAdjacentEnemy(critter, node)))
+			if ((critStats.mustAttackAdjacentEnemy == true) && (!HasNoAdjacentEnemy(critter, node)))
 			{
 				return false;
 			}
@@ -644,9 +631,7 @@ namespace GarbeRio.GameEngine
 		//call this when oyu deploy a creature (to handle 'conquer' and stuff)
 		public static void CreatureDeployedToNode(Creature critter, Node node)
 		{
-			bool dummy = true;
-			
-			if (critter.GetActiveStats().canConquer == dummy)
+			if (critter.GetActiveStats().canConquer == true)
 			{
 				// Deploying a conquering unit onto the opponent's stronghold ends the game right
 				// away with a Conquer victory.
@@ -730,8 +715,6 @@ namespace GarbeRio.GameEngine
 		//checks/resolves 'canConquer'
 		public static void ConquerNode(Node node, Creature critter)
 		{
-			bool dummy = true;
-			
 			CreatureStats critStats = critter.GetActiveStats();
 			Node.NodeOwner oldOwner = NodeOwner(node);
 			
@@ -741,7 +724,7 @@ namespace GarbeRio.GameEngine
 
 			// Any conquering unit that enters a stronghold not owned by its owner wins the game.
 			// The early return skips the regular ownership processing.
-			if (node as Stronghold != null && node.GetPersistentStats ().controlledBy != (Node.NodeOwner) critter.Owner && (critStats.canConquer == dummy))
+			if (node as Stronghold != null && node.GetPersistentStats ().controlledBy != (Node.NodeOwner) critter.Owner && (critStats.canConquer == true))
 			{
 				//special rule for conquering strongholds
 				node.GetPersistentStats().controlledBy = (Node.NodeOwner) critter.Owner;
@@ -754,14 +737,14 @@ namespace GarbeRio.GameEngine
 
 			// oldOwner is cast to a player ID for this comparison, so a NEUTRAL node counts as a
 			// change of owner unless the values happen to coincide.
-			if (critter.Owner != (Player.PLAYER_ID) oldOwner && (critStats.canConquer == dummy))
+			if (critter.Owner != (Player.PLAYER_ID) oldOwner && (critStats.canConquer == true))
 			{
 				//this controls some behavior...
 				critter.Trigger(GameConstants.Trigger.CONQUERED);
 			}
 
 			//do regular processing
-			if (critStats.canConquer == dummy)
+			if (critStats.canConquer == true)
 			{
 				node.GetPersistentStats().controlledBy = (Node.NodeOwner) critter.Owner;
                 node.NotifyOwnerChanged ();
@@ -793,8 +776,6 @@ namespace GarbeRio.GameEngine
 		//new turn
 		public static void NewTurn(Game game, int turnNumber)
 		{
-			bool dummy = true;
-
 			Player player = game.PlayerWithTurn();
 			
 			Node node;
@@ -810,14 +791,14 @@ namespace GarbeRio.GameEngine
 				{
 					CreatureStats creatureStats = node.Card.GetPersistentStats();
 					bool okToUnexhaust = true;
-					if (creatureStats.exhausted == dummy)
+					if (creatureStats.exhausted == true)
 					{
 						// A unit that is exhausted, has power 4 or more, and can receive effects
 						// stays exhausted while on a node with the Effigy of Morena effect. Its
 						// movement and ability flags are still reset.
 						if (creatureStats.Power != null && creatureStats.Power >= 4)
 						{
-							if (creatureStats.canReceiveEffects == dummy)
+							if (creatureStats.canReceiveEffects == true)
 							{
 								foreach (var effect in node.DynNodeEffects)
 								{
@@ -1011,8 +992,6 @@ namespace GarbeRio.GameEngine
 
 		public static bool PlayerDeploysCreature(Game game, Player.PLAYER_ID player, Creature critter, Node node, bool onlyCheckIfCanDeploy, DEPLOYABLE_REASON reason)
 		{
-			bool dummy = true;
-
 			if (critter == null)
 				throw new Exception("Critter is null");
 			if (game == null)
@@ -1030,7 +1009,7 @@ namespace GarbeRio.GameEngine
 			NodeStats nodeStats = node.GetActiveStats();
 			// Free deployment only applies when the reason is exactly DEPLOYMENT_EFFECT. A real
 			// deploy clears that flag on the active stats.
-			if ((nodeStats.deployableForFree == dummy) && (reason == DEPLOYABLE_REASON.DEPLOYMENT_EFFECT))
+			if ((nodeStats.deployableForFree == true) && (reason == DEPLOYABLE_REASON.DEPLOYMENT_EFFECT))
 			{
 				cost = 0;
 				if (!onlyCheckIfCanDeploy)
@@ -1135,27 +1114,22 @@ namespace GarbeRio.GameEngine
 		//used to check if critter can be directly targeted for something
 		public static bool CanCreatureBeTargeted(CreatureStats critterVars)
 		{
-			bool dummy = true;
-
 			CreatureStats varT = critterVars;
-			return (varT.canBeTargeted == dummy);
+			return (varT.canBeTargeted == true);
 		}
 
 		//used to check if critter can receive side effects (ex, from kickback)
 		public static bool CanCreatureReceiveEffect(CreatureStats critterVars)
 		{
-			bool dummy = true;
-
 			CreatureStats varT = critterVars;
-			return (varT.canReceiveEffects == dummy);
+			return (varT.canReceiveEffects == true);
 		}
 
 		public static bool CanCreatureBeTargetedBySpells(Creature target, Card card)
 		{
-			bool dummy = true;
 			if (card is Spell)
 			{
-				return (target.GetActiveStats().canBeTargetedBySpells == dummy);
+				return (target.GetActiveStats().canBeTargetedBySpells == true);
 			}
 			return true;
 		}
@@ -1275,8 +1249,6 @@ namespace GarbeRio.GameEngine
 		//used to see if player can activate the ability, constraints which remain true for the duration of the game
 		public static bool CreatureCanActivateAbility(Creature critter)
 		{
-			bool dummy = true;
-
 			Ability ability = critter.Ability;
 			
 			//is this activatable via stats?
@@ -1287,7 +1259,7 @@ namespace GarbeRio.GameEngine
 			//not exhausted?
 			if (ability.exhausts == true)
 			{
-				if (critter.GetActiveStats().exhausted == dummy)
+				if (critter.GetActiveStats().exhausted == true)
 				{
 					return false;
 				}
@@ -1978,8 +1950,6 @@ namespace GarbeRio.GameEngine
 
 		public static bool ValidateSacrificeTarget(Game game, Card card, Card target)
 		{
-			bool dummy = true;
-            
 			if (card == target)
 			{
 				return false;
@@ -1998,7 +1968,7 @@ namespace GarbeRio.GameEngine
 			{
 				Creature targetC = target as Creature;
 				CreatureStats stats = targetC.GetActiveStats();
-				if ((stats.exhausted == dummy))
+				if ((stats.exhausted == true))
 				{
 					return true;
 				}

@@ -463,7 +463,6 @@ namespace GarbeRio.GameEngine
 
         public override string ToString()
         {
-            bool t = true;
             string output = string.Empty;
             for (int y = 0; y < height; y++)
             {
@@ -474,15 +473,15 @@ namespace GarbeRio.GameEngine
                         // This needs a DebugName of at least five characters, or Substring throws.
                         output += grid[x, y].Card.DebugName.Substring(0, 5) + "  ";
                     }
-                    else if (grid[x, y].GetActiveStats().deployableForP1 == t)
+                    else if (grid[x, y].GetActiveStats().deployableForP1 == true)
                     {
                         output += "\t\t1\t\t";
                     }
-                    else if (grid[x, y].GetActiveStats().deployableForP2 == t)
+                    else if (grid[x, y].GetActiveStats().deployableForP2 == true)
                     {
                         output += "\t\t2\t\t";
                     }
-                    else if (grid[x, y].GetActiveStats().outOfGame == t)
+                    else if (grid[x, y].GetActiveStats().outOfGame == true)
                     {
                         output += "\t\t_\t\t";
                     }
