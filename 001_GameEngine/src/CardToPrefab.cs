@@ -164,8 +164,7 @@ public class CardToPrefab
 	{
 		int cardClass = CardManager.NormalVersionOf (card.CardClass);
 		var go = Resources.Load ("FullCards/FullSizeCard" + cardClass, typeof(GameObject)) as GameObject;
-		var cards = UnityEngine.Object.Instantiate (go) as GameObject;
-		return cards;
+		return UnityEngine.Object.Instantiate (go) as GameObject;
 	}
 
 	/// <summary>

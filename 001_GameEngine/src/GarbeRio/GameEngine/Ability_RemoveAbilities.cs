@@ -40,8 +40,7 @@ namespace GarbeRio.GameEngine
 
             target.HostNode = n;
 
-            Creature c = target;
-            Customization.ConquerNode(c.HostNode, c);
+            Customization.ConquerNode(target.HostNode, target);
 
             // Class 174 leaves no card text on the target.
             if (!Card.AreSameClass(card.CardClass, 174)) //phantasm

@@ -66,8 +66,7 @@ namespace GarbeRio.GameEngine
             // Chains are refreshed after the target is back on its node.
             target.UpdateChains();
 
-            Creature c = target;
-            Customization.ConquerNode(c.HostNode, c);
+            Customization.ConquerNode(target.HostNode, target);
 
             // Class 174 leaves no card text on the target.
             if (!Card.AreSameClass(card.CardClass, 174)) //phantasm

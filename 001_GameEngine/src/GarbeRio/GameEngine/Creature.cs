@@ -191,17 +191,15 @@ namespace GarbeRio.GameEngine
 
 		public int HPLeft {
 			get {
-				CreatureStats tempData = currentData;
 				// Reads currentData without the node refresh that GetActiveStats performs.
 				// Strength 3, stamina 4 and 5 damage taken leave 2.
-				return tempData.strength.Value + tempData.stamina.Value - tempData.damageTaken.Value;
+				return currentData.strength.Value + currentData.stamina.Value - currentData.damageTaken.Value;
 			}
 		}
 
 		public int DamageTaken {
 			get {
-				CreatureStats tempData = currentData;
-				return tempData.damageTaken.Value;
+				return currentData.damageTaken.Value;
 			}
 		}
 
@@ -559,9 +557,8 @@ namespace GarbeRio.GameEngine
 		{
 			base.Revived ();
 
-			CreatureStats tempStats = persistentData;
-			tempStats.damageTaken = 0;
-			tempStats.movementPointsUsed = 0;
+			persistentData.damageTaken = 0;
+			persistentData.movementPointsUsed = 0;
 
 			Exhausted = false;
 			// Set on the field rather than the property, so no node and no node effects are
@@ -758,13 +755,12 @@ namespace GarbeRio.GameEngine
 		}
 
 		public int GetCurrentScore() {
-			CreatureStats creatureData = currentData;
 			// Estimate 1, power 3, stamina 2, toughness 1 and 4 HP left give (1 + 3 + 2 + 2 + 8) ×
 			// 3 = 48.
 			return (int)((AI_AbilityEstimate * AI_CREATURE_AI_ESTIMATE_MULTIPLIER
-				+ creatureData.Power.Value * AI_CREATURE_STRENGTH_MULTIPLIER
-				+ creatureData.stamina.Value * AI_CREATURE_STAMINA_MULTIPLIER 
-				+ creatureData.toughness.Value * AI_CREATURE_TOUGHNESS_MULTIPLIER
+				+ currentData.Power.Value * AI_CREATURE_STRENGTH_MULTIPLIER
+				+ currentData.stamina.Value * AI_CREATURE_STAMINA_MULTIPLIER 
+				+ currentData.toughness.Value * AI_CREATURE_TOUGHNESS_MULTIPLIER
 				+ HPLeft * AI_CREATURE_HP_LEFT_MULTIPLIER)
 				* AI_CREATURE_TOTAL_MULTIPLIER);
 		}

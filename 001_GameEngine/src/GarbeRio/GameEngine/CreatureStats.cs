@@ -105,15 +105,11 @@ namespace GarbeRio.GameEngine {
         /// nulls counted as 0.
         /// </summary>
         public int StrikePower() {
-            int power;
-
             if (cannotDealDamageForTurns != null && cannotDealDamageForTurns > 0) {
                 return 0;
             }
 
-            power = (strength != null ? (int)strength : 0) + (attackBonus != null ? (int)attackBonus : 0);
-
-            return power;
+            return (strength != null ? (int)strength : 0) + (attackBonus != null ? (int)attackBonus : 0);
         }
 
         /// <summary>

@@ -229,8 +229,7 @@ namespace GarbeRio.GameEngine
 				attackerHealth = 0;
 			}
 			
-			result = HealthsToFightResult(attackerHealth, defenderHealth);
-			return result;
+			return HealthsToFightResult(attackerHealth, defenderHealth);
 		}
 		
 		private static FIGHT_RESULT HealthsToFightResult(int attackerHealth, int defenderHealth)
@@ -1114,15 +1113,13 @@ namespace GarbeRio.GameEngine
 		//used to check if critter can be directly targeted for something
 		public static bool CanCreatureBeTargeted(CreatureStats critterVars)
 		{
-			CreatureStats varT = critterVars;
-			return (varT.canBeTargeted == true);
+			return (critterVars.canBeTargeted == true);
 		}
 
 		//used to check if critter can receive side effects (ex, from kickback)
 		public static bool CanCreatureReceiveEffect(CreatureStats critterVars)
 		{
-			CreatureStats varT = critterVars;
-			return (varT.canReceiveEffects == true);
+			return (critterVars.canReceiveEffects == true);
 		}
 
 		public static bool CanCreatureBeTargetedBySpells(Creature target, Card card)
