@@ -45,7 +45,7 @@ public class ShopPriceCountLabel : MonoBehaviour
 			int influence = shop.InfluenceCounter.GetInfluence();
 			// Red when influence can't cover the price.
 			if(influence < active)
-				price += "[#dc3a29]";
+				price += GarbeRio.GameEngine.GameConstants.SHOP_CANT_AFFORD_COLOR;
 			
 			// A negative price hides the label instead of showing it.
 			if(active >= 0)
